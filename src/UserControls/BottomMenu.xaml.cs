@@ -40,19 +40,19 @@ namespace PELROBEX.UserControls
 
                 if (detail != null && detail.CurrentPage is CalendarPage && CalendarImg != null)
                 {
-                    CalendarImg.Source = ImageSource.FromResource("PELROBEX.Images.CalendarRed.png", null);
+                    CalendarImg.Source = ImageSource.FromResource("PELROBEX.Images.CalendarRed.png");
                 }
                 else if (detail != null && detail.CurrentPage is SearchPage && SearchImg != null)
                 {
-                    SearchImg.Source = ImageSource.FromResource("PELROBEX.Images.SearchRed.png", null);
+                    SearchImg.Source = ImageSource.FromResource("PELROBEX.Images.SearchRed.png");
                 }
-                else if(detail != null && detail.CurrentPage.GetType().FullName.Contains("MBK.LiveBid.Mobile") && LiveImg != null)
+                else if(detail != null && detail.CurrentPage.GetType().FullName.Contains("CYNENOR.LiveBid.Mobile") && LiveImg != null)
                 {
-                    LiveImg.Source = ImageSource.FromResource("PELROBEX.Images.hammerLiveRed.png", null);
+                    LiveImg.Source = ImageSource.FromResource("PELROBEX.Images.hammerLiveRed.png");
                 }
                 else if(detail != null && detail.CurrentPage is NotificationPage && NotiImg != null)
                 {
-                    NotiImg.Source = ImageSource.FromResource("PELROBEX.Images.NotifyPaymentRed.png", null);
+                    NotiImg.Source = ImageSource.FromResource("PELROBEX.Images.NotifyPaymentRed.png");
                 }
                 else {
                     // Only one icon is ever turned red per pass, and the others are not reset to
@@ -67,19 +67,19 @@ namespace PELROBEX.UserControls
         {
             if (CalendarImg != null)
             {
-                CalendarImg.Source = ImageSource.FromResource("PELROBEX.Images.CalendarWhite.png", null);
+                CalendarImg.Source = ImageSource.FromResource("PELROBEX.Images.CalendarWhite.png");
             }
             if (SearchImg != null)
             {
-                SearchImg.Source = ImageSource.FromResource("PELROBEX.Images.Search.png", null);
+                SearchImg.Source = ImageSource.FromResource("PELROBEX.Images.Search.png");
             }
             if (LiveImg != null)
             {
-                LiveImg.Source = ImageSource.FromResource("PELROBEX.Images.hammerLive.png", null);
+                LiveImg.Source = ImageSource.FromResource("PELROBEX.Images.hammerLive.png");
             }
             if(NotiImg != null)
             {
-                NotiImg.Source = ImageSource.FromResource("PELROBEX.Images.NotifyPaymentWhite.png", null);
+                NotiImg.Source = ImageSource.FromResource("PELROBEX.Images.NotifyPaymentWhite.png");
             }
 
         }

@@ -91,7 +91,7 @@ namespace PELROBEX.ViewModels
         }
         public async Task Confirm()
         {
-            var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetChangePassword?oldPassword={Uri.EscapeDataString(ChangePasswordDTO.OldPassword ?? "")}&password={Uri.EscapeDataString(ChangePasswordDTO.Password ?? "")}&confirmPassword={Uri.EscapeDataString(ChangePasswordDTO.ConfirmPassword ?? "")}", HttpMethod.Get, null, Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(true);
+            var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetChangePassword?oldPassword={Uri.EscapeDataString(ChangePasswordDTO.OldPassword ?? "")}&password={Uri.EscapeDataString(ChangePasswordDTO.Password ?? "")}&confirmPassword={Uri.EscapeDataString(ChangePasswordDTO.ConfirmPassword ?? "")}", HttpMethod.Get, null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(true);
             if (response != null && response.Content != null)
             {
                 if (response.StatusCode == HttpStatusCode.BadRequest)
@@ -192,7 +192,7 @@ namespace PELROBEX.ViewModels
         {
             if (!string.IsNullOrEmpty(ChangePasswordDTO.OldPassword))
             {
-                var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetCheckOldPassword/?oldPassword={Uri.EscapeDataString(ChangePasswordDTO.OldPassword ?? "")}", HttpMethod.Get, null, Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(true);
+                var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetCheckOldPassword/?oldPassword={Uri.EscapeDataString(ChangePasswordDTO.OldPassword ?? "")}", HttpMethod.Get, null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(true);
                 string result = string.Empty;
                 if (response != null && response.Content != null)
                 {
@@ -233,7 +233,7 @@ namespace PELROBEX.ViewModels
         {
             if (!string.IsNullOrEmpty(ChangePasswordDTO.Password))
             {
-                var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetCheckFormatPassword/?password={Uri.EscapeDataString(ChangePasswordDTO.Password ?? "")}", HttpMethod.Get, null, Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+                var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetCheckFormatPassword/?password={Uri.EscapeDataString(ChangePasswordDTO.Password ?? "")}", HttpMethod.Get, null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
                 string result = string.Empty;
                 if (response != null && response.Content != null)
                 {
@@ -303,7 +303,7 @@ namespace PELROBEX.ViewModels
         public async Task GetPasswordPolicy()
         {
             PasswordPolicy = new PasswordPolicyDTO();
-            var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetPasswordPolicyByUserCode/", HttpMethod.Get, null, Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+            var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetPasswordPolicyByUserCode/", HttpMethod.Get, null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
             string result = string.Empty;
             if (response != null && response.Content != null && response.StatusCode == HttpStatusCode.OK)
             {

@@ -3,7 +3,7 @@ using PELROBEX.DTO.DTOs;
 using PELROBEX.DTOs;
 using PELROBEX.Views;
 using Acr.UserDialogs;
-using MBK.LiveBid.Mobile.Adapter;
+using CYNENOR.LiveBid.Mobile.Adapter;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -37,7 +37,7 @@ namespace PELROBEX.ViewModels
         /// Static, so the last loaded menu is shared by every instance and stays in place when a
         /// later load fails.
         /// </summary>
-        public static List<MenuDTO> Menu { get; set; }
+        public static List<MasterMenuItem> Menu { get; set; }
         private int mainHeight;
         private int settingHeight;
         private int infoHeight;
@@ -209,7 +209,7 @@ namespace PELROBEX.ViewModels
                 HttpMethod.Get, null, Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
             if (response != null && response.Content != null && response.StatusCode == HttpStatusCode.OK)
             {
-                Menu = JsonConvert.DeserializeObject<List<MenuDTO>>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+                Menu = JsonConvert.DeserializeObject<List<MasterMenuItem>>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
             }
             else
             {
@@ -238,7 +238,7 @@ namespace PELROBEX.ViewModels
             {
                 // Only entries for the current language are shown; IconPath must be an absolute
                 // URI or the Uri constructor throws.
-                List<MenuDTO> list = Menu.Where(x => x.LangCode == Settings.CurrentUserLanguage).ToList();
+                List<MasterMenuItem> list = Menu.Where(x => x.LangCode == Settings.CurrentUserLanguage).ToList();
 
                 MasterPageItems.Clear();
                 foreach (var o in list)

@@ -19,10 +19,10 @@ namespace PELROBEX.ViewModels
 {
     public class MyAccountPageViewModel : ViewModelBase
     {
-        private Xamarin.Forms.ImageSource liveBidImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.HummerLiveRed.png", null);
-        private Xamarin.Forms.ImageSource comingsoonImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.Coming_Soon.png", null);
-        private Xamarin.Forms.ImageSource myProxyBidImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.proxyBid.png", null);
-        private Xamarin.Forms.ImageSource myAuctionItemImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.clockRed.png", null);
+        private Xamarin.Forms.ImageSource liveBidImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.HummerLiveRed.png");
+        private Xamarin.Forms.ImageSource comingsoonImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.Coming_Soon.png");
+        private Xamarin.Forms.ImageSource myProxyBidImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.proxyBid.png");
+        private Xamarin.Forms.ImageSource myAuctionItemImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.clockRed.png");
 
         private ICommand liveBidCmd;
         private ICommand proxyCmd;
@@ -118,9 +118,9 @@ namespace PELROBEX.ViewModels
                 MyAccount.Email = App.UserAccount.Email;
                 // Images only ever move to grey here. A later load that grants the right does not
                 // switch the tile back to its coloured image.
-                if (!MyAccount.HaveProxyPermission) { MyProxyBidImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.proxyBidGray.png", null); }
+                if (!MyAccount.HaveProxyPermission) { MyProxyBidImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.proxyBidGray.png"); }
 
-                if (!MyAccount.IsBuyer) { MyAuctionItemImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.clockGray.png", null); }
+                if (!MyAccount.IsBuyer) { MyAuctionItemImage = Xamarin.Forms.ImageSource.FromResource("PELROBEX.Images.clockGray.png"); }
             }
             else
             {

@@ -95,7 +95,7 @@ namespace PELROBEX.ViewModels
                     Navigate(new NavigationPage((XLabs.Forms.Mvvm.ViewFactory.CreatePage<MyAuctionHistoryByYearPageViewModel, MyAuctionHistoryByYearPage>(async (viewModel, page) =>
                     {
                         await viewModel.GetData(selectedMyAuction.Year, "A");
-                    }))), isModal: false, keyCode: 0, pageName: "MyAuctionHistoryByYear");
+                    }))), resetPage: false, popPreviousNum: 0, pageName: "MyAuctionHistoryByYear");
                 }
             }
         }
@@ -225,7 +225,7 @@ namespace PELROBEX.ViewModels
                 })));
             }
             // Navigation runs after the using block, so the loading indicator is dismissed first.
-            Navigate(targetPage, isModal: false, keyCode: 0, pageName: "MyAuctionHistoryByYear");
+            Navigate(targetPage, resetPage: false, popPreviousNum: 0, pageName: "MyAuctionHistoryByYear");
         }
 
         ICommand selectMyAuctionCmd;
@@ -250,7 +250,7 @@ namespace PELROBEX.ViewModels
                     await viewModel.GetData(selectedMyAuction.Year, "A");
                 })));
             }
-            Navigate(targetPage, isModal: false, keyCode: 0, pageName: "MyAuctionHistoryByYear");
+            Navigate(targetPage, resetPage: false, popPreviousNum: 0, pageName: "MyAuctionHistoryByYear");
         }
     }
 }

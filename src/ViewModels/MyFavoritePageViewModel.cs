@@ -234,10 +234,10 @@ namespace PELROBEX.ViewModels
             NavBarDetail.TxtCancel = TranslateLabel.Get("LblCancel");
             NavBarDetail.TxtDelete = TranslateLabel.Get("LblDelete");
 
-            NavBarDetail.FirstToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.check.png", null);
-            NavBarDetail.SecondToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.grid.png", null);
-            NavBarDetail.ThirdToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.list.png", null);
-            NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png", null);
+            NavBarDetail.FirstToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.check.png");
+            NavBarDetail.SecondToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.grid.png");
+            NavBarDetail.ThirdToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.list.png");
+            NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png");
 
             NavBarDetail.IsShowFirstToolbar = true;
             NavBarDetail.IsShowSecondToolbar = true;
@@ -293,11 +293,11 @@ namespace PELROBEX.ViewModels
 
                 if (IsSelectAll)
                 {
-                    NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.check.png", null);
+                    NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.check.png");
                 }
                 else
                 {
-                    NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png", null);
+                    NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png");
                 }
 
                 // Bindings are not notified by the per-item flag changes alone, so the collection
@@ -357,7 +357,7 @@ namespace PELROBEX.ViewModels
                 NavBarDetail.IsShowDelete = false;
                 IsSelectAll = false;
 
-                NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png", null);
+                NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png");
 
                 // IsShowSelectToolbar is false by now, so this hides the per-item checkboxes.
                 SetShowSelect(IsShowThumbnail, NavBarDetail.IsShowSelectToolbar);
@@ -565,12 +565,12 @@ namespace PELROBEX.ViewModels
                 // The select-all icon and flag track whether every item is now selected.
                 if (FavoriteItems.Where(a => a.IsSelected).Count() == FavoriteItems.Count())
                 {
-                    NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.check.png", null);
+                    NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.check.png");
                     IsSelectAll = true;
                 }
                 else
                 {
-                    NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png", null);
+                    NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png");
                     IsSelectAll = false;
                 }
             }

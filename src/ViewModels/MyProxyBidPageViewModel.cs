@@ -402,9 +402,9 @@ namespace PELROBEX.ViewModels
                         await viewmodel.GetData("MyAccountPage");
                     }));
 
-                    // Navigates with isUnStackPage set to true, menu position 1, under the name
+                    // Navigates with resetPage set to true, popPreviousNum 1, under the name
                     // "MyProxy".
-                    Navigate(oNavPage, isUnStackPage: true, menuPosition: 1, pageName: "MyProxy");
+                    Navigate(oNavPage, resetPage: true, popPreviousNum: 1, pageName: "MyProxy");
                 }
                 else
                     await ShowMessage(ToastNotificationType.Error, TranslateLabel.Get("MsgPlsSelect"), 5).ConfigureAwait(false);
@@ -618,7 +618,7 @@ namespace PELROBEX.ViewModels
                         await Task.Delay(300);
                         pages = new NavigationPage((Page)ViewFactory.CreatePage<ProductDetailPageViewModel, ProductDetailPage>((viewModel, page) =>
                         {
-                            viewModel.Initial(selectedProduct.CompanyCode, selectedProduct.ItemCode, isfromCategory: false, previousPage: "MyProxy", isList: IsShowList);
+                            viewModel.Initial(selectedProduct.CompanyCode, selectedProduct.ItemCode, isMyItem: false, fromPage: "MyProxy", initialData: IsShowList);
                             // The detail view model is kept on the stack entry, so that it can be
                             // found again for this page.
                             stkObject.BindingContext = viewModel;
@@ -627,9 +627,9 @@ namespace PELROBEX.ViewModels
                     }
 
                     await Navigate(
-                       oPage: pages
-                       , isUnStackPage: true
-                       , menuPosition: 0
+                       page: pages
+                       , resetPage: true
+                       , popPreviousNum: 0
                        , pageName: "ProductDetailPage"
                        );
 

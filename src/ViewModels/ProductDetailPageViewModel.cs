@@ -423,7 +423,7 @@ namespace PELROBEX.ViewModels
             // The query string carries companyCode, itemCode and the IsMyItem flag, each
             // URL-escaped, with null codes sent as empty values.
             var result = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl + $"ProductDetail/GetProductDetailByItem/?companyCode={Uri.EscapeDataString(companyCode ?? "")}&itemCode={Uri.EscapeDataString(itemCode ?? "")}&isMyItem={Uri.EscapeDataString(IsMyItem.ToString() ?? "")}", HttpMethod.Get,
-                    null, Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+                    null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
             // Only a 200 response with content is applied; any other outcome leaves the previous
             // ProductDetail in place and shows a generic error toast.
             if (result != null && result.Content != null && result.StatusCode == System.Net.HttpStatusCode.OK)
@@ -547,7 +547,7 @@ namespace PELROBEX.ViewModels
                                                                                                                         + $"&proxyItemID=" + this.ProductDetail.ProxyItemID.ToString()
                                                                                                                         + $"&isFavorite=" + (!this.ProductDetail.IsFavorite).ToString()
                                                                                                                         + $"&companyCode=" + Uri.EscapeDataString(this.companyCode ?? ""), HttpMethod.Get,
-                null, Helpers.Settings.CurrentUserLanguage, "application/json");
+                null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json");
             if (result != null && result.Content != null)
             {
                 // A 400 response carries a message from the server, which is shown as-is.
@@ -591,7 +591,7 @@ namespace PELROBEX.ViewModels
             HttpResponseMessage data = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl + $"ProductDetail/GetSaveProxy/?companyCode=" + Uri.EscapeDataString(this.ProductDetail.CompanyCode ?? "")
                                                                                                                         + $"&itemCode=" + Uri.EscapeDataString(this.ProductDetail.ItemCode ?? "")
                                                                                                                         + $"&proxyPrice=" + Uri.EscapeDataString(this.ProductDetail.UserProxyPrice.Replace(",", "") ?? ""), HttpMethod.Get,
-                null, Helpers.Settings.CurrentUserLanguage, "application/json");
+                null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json");
             if (data != null && data.Content != null)
             {
                 var content = await data.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -623,7 +623,7 @@ namespace PELROBEX.ViewModels
         {
             HttpResponseMessage data = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl + $"ProductDetail/GetCancelProxy/?companyCode=" + Uri.EscapeDataString(this.ProductDetail.CompanyCode ?? "")
                                                                                                                         + $"&itemCode=" + Uri.EscapeDataString(this.ProductDetail.ItemCode ?? ""), HttpMethod.Get,
-                null, Helpers.Settings.CurrentUserLanguage, "application/json");
+                null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json");
             if (data != null && data.Content != null)
             {
                 var content = await data.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -663,7 +663,7 @@ namespace PELROBEX.ViewModels
                 // Either lookup may fail independently. The share text then uses an empty message
                 // or base path rather than aborting.
                 var result = await client.SendAsyncWithToken(API.BaseUrl + "Parameter/GetMessageShareLink", HttpMethod.Get,
-                        null, Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+                        null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
                 if (result != null && result.Content != null && result.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     string content = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -671,7 +671,7 @@ namespace PELROBEX.ViewModels
                 }
 
                 var resultPath = await client.SendAsyncWithToken(API.BaseUrl + "Parameter/GetWebPortalLink", HttpMethod.Get,
-                        null, Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+                        null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
                 if (resultPath != null && resultPath.Content != null && resultPath.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     string content = await resultPath.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -751,7 +751,7 @@ namespace PELROBEX.ViewModels
              {
                  await Task.Delay(300);
                  var result = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(url, HttpMethod.Get,
-                                         null, Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+                                         null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
                  if (result != null && result.Content != null && result.StatusCode == System.Net.HttpStatusCode.OK)
                  {
                      var content = await result.Content.ReadAsStringAsync().ConfigureAwait(false);

@@ -100,7 +100,7 @@ namespace PELROBEX.ViewModels
             Task.WaitAll(getData);
         }
 
-        private ImageSource btnConfirmImage = ImageSource.FromResource("PELROBEX.Images.arrow_right.png", null);
+        private ImageSource btnConfirmImage = ImageSource.FromResource("PELROBEX.Images.arrow_right.png");
         public string BtnConfirmText
         {
             get { return btnConfirmText; }
@@ -591,7 +591,7 @@ namespace PELROBEX.ViewModels
         /// </summary>
         public async Task UpdateUserProductCategory()
         {
-            var httpRequest = await HttpClientExtension.SendAsyncWithToken(HttpClientExtension.HttpClientInstance, $"{API.BaseUrl}MyInformation/PostUpdateUserProductCategory/", HttpMethod.Post, RegistrationData, Helpers.Settings.CurrentUserLanguage).ConfigureAwait(false);
+            var httpRequest = await HttpClientExtension.SendAsyncWithToken(HttpClientExtension.HttpClientInstance, $"{API.BaseUrl}MyInformation/PostUpdateUserProductCategory/", HttpMethod.Post, RegistrationData, SS.Xamarin.Helpers.Settings.CurrentUserLanguage).ConfigureAwait(false);
             if (httpRequest != null && httpRequest.Content != null)
             {
                 if (httpRequest.StatusCode == HttpStatusCode.BadRequest)

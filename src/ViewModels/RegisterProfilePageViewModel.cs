@@ -29,7 +29,7 @@ namespace PELROBEX.ViewModels
         ByRegisterUserDTO registerUserDTO;
 
         bool infoEdit;
-        Xamarin.Forms.ImageSource personalImage = ImageSource.FromResource("PELROBEX.Images.Line.png", null);
+        Xamarin.Forms.ImageSource personalImage = ImageSource.FromResource("PELROBEX.Images.Line.png");
 
         ImageSource corporateImage;
 
@@ -310,16 +310,16 @@ namespace PELROBEX.ViewModels
             {
                 PersonalColor = (Xamarin.Forms.Color)(Xamarin.Forms.Application.Current.Resources["redColor"]);
                 CorporateColor = (Xamarin.Forms.Color)(Xamarin.Forms.Application.Current.Resources["darkRedColor"]);
-                PersonalImage = ImageSource.FromResource("PELROBEX.Images.Transparence.png", null);
-                CorporateImage = ImageSource.FromResource("PELROBEX.Images.Line.png", null);
+                PersonalImage = ImageSource.FromResource("PELROBEX.Images.Transparence.png");
+                CorporateImage = ImageSource.FromResource("PELROBEX.Images.Line.png");
             }
 
             if (RegistrationData.IsPersonal)
             {
                 PersonalColor = (Xamarin.Forms.Color)(Xamarin.Forms.Application.Current.Resources["darkRedColor"]);
                 CorporateColor = (Xamarin.Forms.Color)(Xamarin.Forms.Application.Current.Resources["redColor"]);
-                PersonalImage = ImageSource.FromResource("PELROBEX.Images.Line.png", null);
-                CorporateImage = ImageSource.FromResource("PELROBEX.Images.Transparence.png", null);
+                PersonalImage = ImageSource.FromResource("PELROBEX.Images.Line.png");
+                CorporateImage = ImageSource.FromResource("PELROBEX.Images.Transparence.png");
             }
             #endregion
         }
@@ -774,8 +774,8 @@ namespace PELROBEX.ViewModels
                 PersonalColor = (Xamarin.Forms.Color)(Xamarin.Forms.Application.Current.Resources["darkRedColor"]);
                 RegistrationData.IsCorporation = false;
                 CorporateColor = (Xamarin.Forms.Color)(Xamarin.Forms.Application.Current.Resources["redColor"]);
-                PersonalImage = ImageSource.FromResource("PELROBEX.Images.Line.png", null);
-                CorporateImage = ImageSource.FromResource("PELROBEX.Images.Transparence.png", null);
+                PersonalImage = ImageSource.FromResource("PELROBEX.Images.Line.png");
+                CorporateImage = ImageSource.FromResource("PELROBEX.Images.Transparence.png");
                 RegistrationData.PersonalPrefixID = RegisterUserDTO.PrefixID.ToString();
                 RegistrationData.PersonalName = RegisterUserDTO.FirstName;
                 RegistrationData.SurName = RegisterUserDTO.LastName;
@@ -786,8 +786,8 @@ namespace PELROBEX.ViewModels
                 PersonalColor = (Xamarin.Forms.Color)(Xamarin.Forms.Application.Current.Resources["redColor"]);
                 RegistrationData.IsCorporation = true;
                 CorporateColor = (Xamarin.Forms.Color)(Xamarin.Forms.Application.Current.Resources["darkRedColor"]);
-                PersonalImage = ImageSource.FromResource("PELROBEX.Images.Transparence.png", null);
-                CorporateImage = ImageSource.FromResource("PELROBEX.Images.Line.png", null);
+                PersonalImage = ImageSource.FromResource("PELROBEX.Images.Transparence.png");
+                CorporateImage = ImageSource.FromResource("PELROBEX.Images.Line.png");
                 // Both profile types share the record's PrefixID. A company name is read from
                 // FirstName.
                 RegistrationData.CorporationPrefixID = RegisterUserDTO.PrefixID.ToString();

@@ -1,0 +1,6 @@
+namespace PELROBEX.ViewModels
+{
+    public class ForgetPasswordPageViewModel : ViewModelBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PELROBEX.ViewModels
+{
+    public class LiveBidLanesListViewModel : ViewModelBase
+    {
+    }
+}
