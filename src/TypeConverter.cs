@@ -8,7 +8,7 @@ public static class TypeConverter
 {
     public static int? ToInteger(object value)
     {
-        return int.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), out var result) ? result : (int?)null;
+        return int.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Number, CultureInfo.InvariantCulture, out var result) ? result : (int?)null;
     }
 
     public static bool ToBoolean(object value, bool defaultValue = false)

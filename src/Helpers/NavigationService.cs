@@ -5,7 +5,6 @@ using PELROBEX.ViewModels;
 using PELROBEX.Views;
 using XLabs.Forms.Mvvm;
 using PELROBEX.DTO.DTOs;
-using PELROBEX.ViewModels.Calendar;
 using System.Runtime.CompilerServices;
 
 namespace PELROBEX.Helpers

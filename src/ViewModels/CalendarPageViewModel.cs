@@ -18,11 +18,9 @@ using XLabs.Forms.Mvvm;
 using XLabs.Ioc;
 using XLabs.Platform.Services;
 using XLabs.Platform.Services.Media;
-using XLabs.Platform.Services.Media.EventArguments;
 using Xamarin.Forms.Internals;
 using Storage = PCLStorage;
 using Acr.UserDialogs;
-using PELROBEX.Views.Accordion;
 
 namespace PELROBEX.ViewModels
 {

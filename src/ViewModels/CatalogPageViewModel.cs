@@ -17,12 +17,9 @@ using PELROBEX.DTO.Config;
 using PELROBEX.DTO.DTOs;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
-using PELROBEX.ViewModels.Base;
-using PELROBEX.Views.CustomBindable;
 using Acr.UserDialogs;
 using Xamarin.Forms.Internals;
 using Newtonsoft.Json.Linq;
-using PELROBEX.Views.Base;
 
 namespace PELROBEX.ViewModels
 {

@@ -1,9 +1,6 @@
 using PELROBEX.Controls;
 using PELROBEX.Models;
-using PELROBEX.Resources.Localization;
-using PELROBEX.ViewModels.ViewModelBases;
 using PELROBEX.Views;
-using PELROBEX.Views.Modals;
 using SS.Xamarin;
 using SS.Xamarin.Helpers;
 using System.Net;

@@ -1,6 +1,4 @@
 using PELROBEX.Models;
-using PELROBEX.Resources.Localization;
-using PELROBEX.ViewModels.ViewModelBases;
 using PELROBEX.Views;
 using System;
 using XLabs.Forms.Mvvm;

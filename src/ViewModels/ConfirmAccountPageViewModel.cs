@@ -6,25 +6,16 @@ using Acr.UserDialogs;
 using PELROBEX.DTO;
 using PELROBEX.DTO.DTOs;
 using PELROBEX.DTOs;
-using PELROBEX.Helper;
-using PELROBEX.LocalDB.DTOs;
-using PELROBEX.LocalDB.Entities;
 using PELROBEX.Services;
 using PELROBEX.Views;
-using FFImageLoading;
 using CYNENOR.LiveBid.Mobile.Adapter;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SS.Core;
 using SS.Xamarin;
-using SS.Xamarin.Base;
 using SS.Xamarin.Utilities;
 using Xamarin.Forms;
-using XLabs.Enums;
-using XLabs.Forms.Behaviors;
 using XLabs.Forms.Mvvm;
 using XLabs.Platform.Device;
-using XLabs.Platform.Mvvm;
 
 namespace PELROBEX.ViewModels
 {

@@ -6,12 +6,10 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using PELROBEX.DTO.DTOs;
 using PELROBEX.DTOs;
-using PELROBEX.LiveBid;
 using PELROBEX.Views;
 using Newtonsoft.Json;
 using SS.Xamarin;
 using SS.Xamarin.Helpers;
-using SS.Xamarin.UI;
 using Xamarin.Forms;
 using XLabs.Forms.Mvvm;
 

@@ -1,10 +1,7 @@
 using PELROBEX.DTO.DTOs;
 using PELROBEX.Models;
 using PELROBEX.Views;
-using SS.Xamarin.General.Helpers;
 using SS.Xamarin.Helpers;
-using SS.Xamarin.Interfaces;
-using SS.Xamarin.Models;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -14,7 +14,6 @@ namespace PELROBEX.ViewModels
     using Acr.UserDialogs;
     using XLabs.Forms.Mvvm;
     using SS.Xamarin;
-    using SS.Xamarin.Extensions;
     using SS.Xamarin.Helpers;
     using System.Windows.Input;
     using Xamarin.Forms;

@@ -1,7 +1,5 @@
 using PELROBEX.DTO;
 using PELROBEX.DTO.DTOs;
-using PELROBEX.Models.HttpClients;
-using PELROBEX.Resources;
 using PELROBEX.Views;
 using Newtonsoft.Json;
 using SS.Xamarin;

@@ -1,6 +1,5 @@
 using PELROBEX.DTO;
 using PELROBEX.DTO.DTOs;
-using PELROBEX.Models.HttpClients;
 using Newtonsoft.Json;
 using SS.Xamarin;
 using SS.Xamarin.DTOs;

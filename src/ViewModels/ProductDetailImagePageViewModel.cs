@@ -6,7 +6,6 @@ using XLabs.Ioc;
 using XLabs.Forms.Mvvm;
 using PCLStorage;
 using Xamarin.Forms;
-using XLabs.Forms.Navigation;
 
 namespace PELROBEX.ViewModels
 {

@@ -3,7 +3,6 @@ using PELROBEX.DTO.DTOs;
 using PELROBEX.Views;
 using Newtonsoft.Json;
 using SS.Xamarin;
-using SS.Xamarin.Converters;
 using SS.Xamarin.DTOs;
 using SS.Xamarin.Helpers;
 using SS.Xamarin.Utilities;
@@ -17,7 +16,6 @@ using Xamarin.Forms;
 using XLabs;
 using XLabs.Forms.Mvvm;
 using XLabs.Ioc;
-using XLabs.Validation;
 
 namespace PELROBEX.ViewModels
 {

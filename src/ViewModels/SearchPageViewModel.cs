@@ -1,7 +1,6 @@
 using PELROBEX.DTO;
 using PELROBEX.DTO.DTOs;
 using PELROBEX.Views;
-using FFImageLoading.Forms;
 using SS.Xamarin;
 using SS.Xamarin.DTOs;
 using System.Collections.Generic;

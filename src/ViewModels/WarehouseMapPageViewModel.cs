@@ -1,6 +1,5 @@
 using PELROBEX.DTO;
 using PELROBEX.DTO.DTOs;
-using SS.Xamarin.Forms.Resources.Languages;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,11 +5,12 @@ using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using PELROBEX.ViewModels;
 using SS.Xamarin.Services;
+using SS.Xamarin.Controls;
 using XLabs.Ioc;
 
 namespace PELROBEX.Views
 {
-    public partial class LoginPage : ContentPage
+    public partial class LoginPage : BaseContentPage
     {
         public static PolicyPopupPage popup;
 

@@ -1,5 +1,4 @@
 using PELROBEX.DTOs;
-using PELROBEX.Shared;
 using PELROBEX.ViewModels;
 using SS.Xamarin.Controls;
 using SS.Xamarin.Services;

@@ -1,5 +1,4 @@
 using PELROBEX.ViewModels;
-using FFImageLoading.Cache;
 using SS.Xamarin.Controls;
 using System;
 using Xamarin.Forms;

@@ -1,0 +1,7 @@
+namespace PELROBEX.DTO.DTOs
+{
+    public class ParameterValueDTO
+    {
+        public string Data { get; set; }
+    }
+}

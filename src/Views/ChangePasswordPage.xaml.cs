@@ -1,0 +1,30 @@
+using System;
+using PELROBEX.ViewModels;
+using SS.Xamarin.Controls;
+using Xamarin.Forms;
+using XLabs;
+
+namespace PELROBEX.Views
+{
+    public partial class ChangePasswordPage : BaseContentPage
+    {
+        public ChangePasswordPage()
+        {
+            InitializeComponent();
+
+            // ConfirmCommand needs the three checks the view model runs per field, so each field
+            // runs its check on typing and on blur, as the login page does.
+            Check(OldPassword, () => ViewModel.OldPasswordUnFocusCommand);
+            Check(NewPassword, () => ViewModel.NewPasswordUnFocusCommand);
+            Check(ConfirmNewPassword, () => ViewModel.ConfirmNewPasswordUnFocusCommand);
+        }
+
+        ChangePasswordPageViewModel ViewModel => BindingContext as ChangePasswordPageViewModel;
+
+        static void Check(Entry entry, Func<RelayCommand<bool>> command)
+        {
+            entry.TextChanged += (sender, e) => command().Execute(true);
+            entry.Unfocused += (sender, e) => command().Execute(e.IsFocused);
+        }
+    }
+}

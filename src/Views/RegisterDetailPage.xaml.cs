@@ -1,0 +1,30 @@
+using System;
+using PELROBEX.ViewModels;
+using SS.Xamarin.Controls;
+using Xamarin.Forms;
+using XLabs;
+
+namespace PELROBEX.Views
+{
+    public partial class RegisterDetailPage : BaseContentPage
+    {
+        public RegisterDetailPage()
+        {
+            InitializeComponent();
+
+            // NextPage needs the three checks the view model runs per field, so each field runs
+            // its check on typing and on blur, as the login page does.
+            Check(UserCode, () => ViewModel.UserCodeUnFocusCommand);
+            Check(Password, () => ViewModel.PasswordUnFocusCommand);
+            Check(ConfirmPassword, () => ViewModel.ConfirmPasswordUnFocusCommand);
+        }
+
+        RegisterDetailPageViewModel ViewModel => BindingContext as RegisterDetailPageViewModel;
+
+        static void Check(Entry entry, Func<RelayCommand<bool>> command)
+        {
+            entry.TextChanged += (sender, e) => command().Execute(true);
+            entry.Unfocused += (sender, e) => command().Execute(e.IsFocused);
+        }
+    }
+}
