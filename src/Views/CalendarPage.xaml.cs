@@ -22,5 +22,14 @@ namespace PELROBEX.Views
             viewModel.SelectedDate = ((SpecialDate)e.Item).Date;
             viewModel.OnSelectDate.Execute(null);
         }
+
+        /// <summary>
+        /// Any day may be picked, as on the calendar: the typed date is bound to SelectedDate, and leaving the
+        /// field loads that day's lanes through OnSelectDate.
+        /// </summary>
+        void OnDateEntered(object sender, FocusEventArgs e)
+        {
+            ((CalendarPageViewModel)BindingContext).OnSelectDate.Execute(null);
+        }
     }
 }

@@ -1,0 +1,96 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
+
+namespace PELROBEX.Tests
+{
+    /// <summary>
+    /// Issue 8: the auction calendar, a lane's catalogue and its printing. The seed puts auction days at -7, 0, 3, 7
+    /// and 14 days from today, so the calendar's date [2] is three days ahead: two Chiang Mai lanes (the second with
+    /// no catalogue) and a Khon Kaen lane not shown on the web portal. Today's Bang Na lane 1 holds 24 vehicles.
+    /// </summary>
+    public class CalendarTests
+    {
+        /// <summary>
+        /// The item codes of the list NAME on the screen, in order.
+        /// </summary>
+        private static List<string> Items(string screen, string name)
+        {
+            var list = Regex.Match(screen, $@"^  {name}:\r?\n((?:    \[\d+\].*\r?\n?)*)", RegexOptions.Multiline).Groups[1].Value;
+            return Regex.Matches(list, @"\[\d+\] (\S+)").Select(m => m.Groups[1].Value).ToList();
+        }
+
+        [Fact]
+        public void Picking_an_auction_date_lists_that_days_lanes()
+        {
+            using var session = new Session();
+            var day = DateTime.Today.AddDays(3);
+            var screen = session.Do("select Dates 2");
+            Assert.Contains($"Auction date {day.ToString("d MMM yyyy", CultureInfo.InvariantCulture)}", screen);
+            Assert.Contains("[0] Chiang Mai  | Lane 1 | 09:30:00", screen);
+            Assert.Contains("[1] Chiang Mai  | Lane 2 | 13:00:00", screen);
+            Assert.Contains("[2] Khon Kaen  | Lane 1 | 15:00:00", screen);
+            Assert.Equal(session.Store.Lanes.Count(l => l.Date == day), Items(screen, "Lanes").Count);
+        }
+
+        [Fact]
+        public void A_day_without_auctions_shows_the_no_auction_message_and_no_lanes()
+        {
+            using var session = new Session();
+            var day = DateTime.Today.AddDays(1);
+            Assert.DoesNotContain(session.Store.Lanes, l => l.Date == day);
+            var screen = session.Do($"type Date {day.ToString("d MMM yyyy", CultureInfo.InvariantCulture)}");
+            Assert.Contains("No auction on this date.", screen);
+            Assert.Empty(Items(screen, "Lanes"));
+        }
+
+        [Fact]
+        public void A_lane_without_a_catalogue_or_not_on_the_web_portal_does_not_open()
+        {
+            using var session = new Session();
+            session.Do("select Dates 2");
+            var screen = session.Do("select Lanes 1");
+            Assert.Contains("[toast Info] This lane is not open yet.", screen);
+            Assert.Contains("== CalendarPage", screen);
+            screen = session.Do("select Lanes 2");
+            Assert.Contains("[toast Info] This lane is not open yet.", screen);
+            Assert.Contains("== CalendarPage", screen);
+        }
+
+        [Fact]
+        public void Opening_a_lane_shows_its_catalogue_which_pages_on_switches_to_grid_and_opens_a_vehicle()
+        {
+            using var session = new Session();
+            var lane = session.Store.Vehicles.Where(v => v.Lane == 101).OrderBy(v => v.LotNo).Select(v => v.ItemCode).ToList();
+            var screen = session.Do("select Lanes 0");
+            Assert.Contains("== CatalogPage", screen);
+            Assert.Contains("Bang Na, Bangkok Lane 1", screen);
+            Assert.Contains("(24 items)", screen);
+            Assert.Equal(lane.Take(20), Items(screen, "List"));
+            Assert.Equal(lane, Items(session.Do("tap \"Load more\""), "List"));
+            Assert.Equal(lane, Items(session.Do("tap \"Load more\""), "List"));
+            screen = session.Do("tap SecondToolbar");
+            Assert.Equal(lane, Items(screen, "Grid"));
+            Assert.DoesNotContain("  List:", screen);
+            Assert.Equal(lane, Items(session.Do("tap ThirdToolbar"), "List"));
+            screen = session.Do("select List 2");
+            Assert.Contains("== ProductDetailPage", screen);
+            Assert.Contains("1KD-1614", screen);
+        }
+
+        [Fact]
+        public async Task Printing_a_lane_catalogue_opens_the_document_that_lists_its_vehicles()
+        {
+            using var session = new Session();
+            session.Do("select Dates 2", "select Lanes 0");
+            var screen = session.Do("tap \"Print catalogue\"");
+            var url = Regex.Match(screen, @"\[open\] (\S+/api/AuAuctionEventLane/GetFile\?key=\S+)").Groups[1].Value;
+            Assert.NotEmpty(url);
+            using var browser = new HttpClient();
+            var document = await browser.GetStringAsync(url);
+            Assert.Contains("Auction catalogue: Chiang Mai, lane 1", document);
+            foreach (var v in session.Store.Vehicles.Where(v => v.Lane == 103))
+                Assert.Contains($"{v.LotNo}  {v.Name}  {v.Plate}", document);
+            Assert.DoesNotContain("Toyota", document);
+        }
+    }
+}
