@@ -119,7 +119,7 @@ namespace PELROBEX.ViewModels
             else
                 Localized.SetCulture(new System.Globalization.CultureInfo("en-US"));
         }
-        public void OnPropertyChanged(string propertyName)
+        public void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             if (PropertyChanged != null)
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));

@@ -15,7 +15,7 @@ namespace PELROBEX.Tests
         }
 
         [Fact]
-        public void A_search_lists_the_matching_vehicles_up_for_auction_pages_on_and_back_keeps_the_criteria()
+        public void A_search_lists_the_matching_vehicles_up_for_auction_pages_on_switches_to_grid_and_back_keeps_the_criteria()
         {
             using var session = new Session();
             var store = session.Store;
@@ -27,8 +27,11 @@ namespace PELROBEX.Tests
             Assert.Equal(20, Items(screen, "List").Count);
             screen = session.Do("tap \"Load more\"");
             Assert.Equal(expected, Items(screen, "List").OrderBy(c => c).ToList());
-            Assert.Contains("== ProductDetailPage", session.Do("select List 0"));
-            Assert.Equal(expected, Items(session.Do("tap Back"), "List").OrderBy(c => c).ToList());
+            screen = session.Do("tap SecondToolbar");
+            Assert.DoesNotContain("  List:", screen);
+            Assert.Equal(expected, Items(screen, "Grid").OrderBy(c => c).ToList());
+            Assert.Contains("== ProductDetailPage", session.Do("select Grid 0"));
+            Assert.Equal(expected, Items(session.Do("tap Back"), "Grid").OrderBy(c => c).ToList());
             screen = session.Do("tap Back");
             Assert.Contains("== SearchPage", screen);
             Assert.Contains("Category: Car of 4", screen);
