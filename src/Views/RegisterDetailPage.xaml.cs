@@ -12,8 +12,8 @@ namespace PELROBEX.Views
         {
             InitializeComponent();
 
-            // NextPage needs the three checks the view model runs per field, so each field runs
-            // its check on typing and on blur, as the login page does.
+            // NextPage needs the three checks the view model runs per field; each field runs its
+            // check when it loses focus.
             Check(UserCode, () => ViewModel.UserCodeUnFocusCommand);
             Check(Password, () => ViewModel.PasswordUnFocusCommand);
             Check(ConfirmPassword, () => ViewModel.ConfirmPasswordUnFocusCommand);
@@ -23,7 +23,6 @@ namespace PELROBEX.Views
 
         static void Check(Entry entry, Func<RelayCommand<bool>> command)
         {
-            entry.TextChanged += (sender, e) => command().Execute(true);
             entry.Unfocused += (sender, e) => command().Execute(e.IsFocused);
         }
     }
