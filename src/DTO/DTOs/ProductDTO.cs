@@ -12,6 +12,7 @@ namespace PELROBEX.DTO.DTOs
     public class ProductDTO : INotifyPropertyChanged
     {
         private bool isShowSelect;
+        private Command tapCommand;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -35,8 +36,11 @@ namespace PELROBEX.DTO.DTOs
         public bool IsFavorite { get; set; }
         public bool IsMyProxyBidItem { get; set; }
 
+        /// <summary>
+        /// Notifies, since some lists set it after their rows are bound.
+        /// </summary>
         [JsonIgnore]
-        public Command TapCommand { get; set; }
+        public Command TapCommand { get { return tapCommand; } set { tapCommand = value; OnPropertyChanged(); } }
 
         public bool IsShowSelect
         {
