@@ -1,0 +1,168 @@
+using System.Text.RegularExpressions;
+
+namespace PELROBEX.Tests
+{
+    /// <summary>
+    /// Issue 11: my account, favourites, proxy bids, auction history, my information and documents.
+    /// </summary>
+    public class MyAccountTests
+    {
+        private static void SignInBuyer(Session session)
+        {
+            session.SignIn("buyer01", "Buyer@1234");
+            Assert.Contains("== MyAccountPage", session.Do("tap Accept"));
+        }
+
+        private static string OpenDocuments(Session session)
+        {
+            Assert.Contains("== MyAccountPage", session.SignIn("visitor01", "Visitor@1234"));
+            return session.Do("tap \"My information\"", "tap Documents");
+        }
+
+        private static string TempFile(string name, int bytes)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "PELROBEX-tests", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            System.IO.File.WriteAllBytes(path, Enumerable.Range(0, bytes).Select(i => (byte)i).ToArray());
+            return path;
+        }
+
+        [Fact]
+        public void My_account_shows_the_account_and_the_tiles_a_visitor_lacks_rights_for_do_nothing()
+        {
+            using var session = new Session();
+            var account = session.SignIn("visitor01", "Visitor@1234");
+            Assert.Contains("Suda Rakdee", account);
+            Assert.Contains("visitor01@example.com", account);
+            Assert.Contains("! Proxy bids is disabled", session.Do("tap \"Proxy bids\""));
+            var refused = session.Do("tap \"My auctions\"");
+            Assert.Contains("! My auctions is disabled", refused);
+            Assert.Contains("== MyAccountPage", refused);
+        }
+
+        [Fact]
+        public void Favourites_are_selected_all_and_deleted_and_nothing_selected_asks_to_select()
+        {
+            using var session = new Session();
+            SignInBuyer(session);
+            var list = session.Do("tap Favourites");
+            Assert.Contains("V002 | Toyota Yaris 1.2 E", list);
+            Assert.Contains("V101 | Honda City 1.5 V", list);
+
+            session.Do("tap FirstToolbar");
+            Assert.Contains("[toast Error] Please select at least one item.", session.Do("tap Delete"));
+            Assert.Equal(2, session.Store.Favourites.Count(f => f.UserCode == "buyer01"));
+            Assert.Equal(2, Regex.Matches(session.Do("tap SelectAll"), "Ticked: True").Count);
+            var deleted = session.Do("tap Delete");
+            Assert.Contains("[toast Success] Removed from favourites.", deleted);
+            Assert.Contains("No items found", deleted);
+            Assert.DoesNotContain(session.Store.Favourites, f => f.UserCode == "buyer01");
+        }
+
+        [Fact]
+        public void A_proxy_bid_opens_its_vehicle_and_a_selected_one_is_deleted()
+        {
+            using var session = new Session();
+            SignInBuyer(session);
+            Assert.Contains("V003 | Toyota Camry 2.5 G", session.Do("tap \"Proxy bids\""));
+            var detail = session.Do("select List 0");
+            Assert.Contains("== ProductDetailPage", detail);
+            Assert.Contains("TxtPrice = 420,000", detail);
+
+            Assert.Contains("== MyProxyBidPage", session.Do("tap Back"));
+            session.Do("tap FirstToolbar");
+            Assert.Contains("Ticked: True", session.Do("select List 0"));
+            Assert.Contains("[toast Success] Proxy bid cancelled.", session.Do("tap Delete"));
+            Assert.DoesNotContain(session.Store.ProxyBids, b => b.UserCode == "buyer01");
+        }
+
+        [Fact]
+        public void Auction_history_shows_the_years_filters_a_date_and_prints_the_selected_receipts()
+        {
+            using var session = new Session();
+            SignInBuyer(session);
+            var years = session.Do("tap \"My auctions\"");
+            var thisYear = DateTime.Now.Year;
+            Assert.Contains($"{thisYear}\n  2\n", years.Replace("\r", ""));
+            Assert.Contains($"[0] {thisYear - 1} | 2 items", years);
+            Assert.Contains($"[1] {thisYear - 2} | 1 items", years);
+
+            session.Do("tap CurrentYear", "tap Paid");
+            var paid = session.Do("select Dates 0");
+            Assert.Contains("S001 | Toyota Vios 1.5 E", paid);
+            Assert.DoesNotContain("S002", paid);
+            session.Do("tap All");
+            Assert.Contains("S002 | Honda City 1.5 V", session.Do("select Dates 0"));
+
+            session.Do("tap ThirdToolbar");
+            Assert.Contains("[toast Error] Please select at least one item.", session.Do("tap Print"));
+            session.Do("select Items 1");
+            var key = Regex.Match(session.Do("tap Print"), @"\[open\] \S+/api/ProductDetail/GetFile\?key=(\w+)").Groups[1].Value;
+            Assert.Contains("S002  Honda City 1.5 V", session.Store.Documents[key]);
+            Assert.DoesNotContain("S001", session.Store.Documents[key]);
+        }
+
+        [Fact]
+        public void My_information_opens_profile_and_auction_rights_and_keeps_documents_for_visitors()
+        {
+            using var session = new Session();
+            SignInBuyer(session);
+            session.Do("tap \"My information\"");
+            Assert.Contains("! Documents is disabled", session.Do("tap Documents"));
+            Assert.Contains("== RegisterProfilePage", session.Do("tap Profile"));
+            Assert.Contains("== MyInfoPage", session.Do("tap Back"));
+            Assert.Contains("== RegisterAccessAuctionPage", session.Do("tap \"Auction rights\""));
+        }
+
+        [Fact]
+        public void Documents_are_uploaded_and_the_mail_is_requested()
+        {
+            using var session = new Session();
+            var page = OpenDocuments(session);
+            Assert.Contains("File size must not exceed 2 MB", page);
+            var id = TempFile("id.jpg", 1000);
+            var slip = TempFile("slip.pdf", 500);
+            session.Do("tap \"Slot 1\"", "tap File");
+            Assert.Contains("[View 1]", session.Do($"answer {id}"));
+            session.Do("tap \"Slot 5\"", "tap File", $"answer {slip}");
+
+            var done = session.Do("tap Upload");
+            Assert.Contains("[toast Success] Documents uploaded successfully.", done);
+            Assert.Contains("== MyInfoPage", done);
+            var visitor = session.Store.FindUser("visitor01");
+            Assert.Equal(System.IO.File.ReadAllBytes(id), visitor.Files[0]);
+            Assert.Equal(".jpg", visitor.FileExtensions[0]);
+            Assert.Equal(".pdf", visitor.FileExtensions[4]);
+            Assert.Null(visitor.Files[1]);
+            Assert.Equal(new[] { "visitor01" }, session.Store.AttachmentMails);
+        }
+
+        [Fact]
+        public void A_file_of_a_wrong_type_or_too_large_and_a_missing_camera_are_refused()
+        {
+            using var session = new Session();
+            OpenDocuments(session);
+            session.Do("tap \"Slot 1\"", "tap File");
+            Assert.Contains("[toast Warning] This file type is not allowed.", session.Do($"answer {TempFile("notes.txt", 10)}"));
+            session.Do("tap File");
+            Assert.Contains("[toast Warning] File size must not exceed", session.Do($"answer {TempFile("big.pdf", 2097153)}"));
+            var camera = session.Do("tap Camera");
+            Assert.Contains("[toast Error] This device is not supported.", camera);
+            Assert.DoesNotContain("[View 1]", camera);
+            Assert.All(session.Store.FindUser("visitor01").Files, Assert.Null);
+        }
+
+        [Fact]
+        public void A_stored_document_is_deleted()
+        {
+            using var session = new Session();
+            var visitor = session.Store.FindUser("visitor01");
+            visitor.Files[1] = new byte[] { 1, 2, 3 };
+            visitor.FileExtensions[1] = ".png";
+            Assert.Contains("[Delete 2]", OpenDocuments(session));
+            Assert.DoesNotContain("[View 2]", session.Do("tap \"Delete 2\""));
+            Assert.Contains("[toast Success] Documents uploaded successfully.", session.Do("tap Upload"));
+            Assert.Null(visitor.Files[1]);
+        }
+    }
+}
