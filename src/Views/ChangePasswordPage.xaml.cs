@@ -12,8 +12,8 @@ namespace PELROBEX.Views
         {
             InitializeComponent();
 
-            // ConfirmCommand needs the three checks the view model runs per field, so each field
-            // runs its check on typing and on blur, as the login page does.
+            // ConfirmCommand needs the three checks the view model runs per field; each field runs
+            // its check when the user leaves it (checking on every keystroke would toast per key).
             Check(OldPassword, () => ViewModel.OldPasswordUnFocusCommand);
             Check(NewPassword, () => ViewModel.NewPasswordUnFocusCommand);
             Check(ConfirmNewPassword, () => ViewModel.ConfirmNewPasswordUnFocusCommand);
@@ -23,7 +23,6 @@ namespace PELROBEX.Views
 
         static void Check(Entry entry, Func<RelayCommand<bool>> command)
         {
-            entry.TextChanged += (sender, e) => command().Execute(true);
             entry.Unfocused += (sender, e) => command().Execute(e.IsFocused);
         }
     }
