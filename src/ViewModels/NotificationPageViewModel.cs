@@ -321,8 +321,8 @@ namespace PELROBEX.ViewModels
         }
 
         /// <summary>
-        /// Leaves selection mode and unchecks every item. IsSelectAll stays true on each item
-        /// afterwards, which makes the tap handler skip them until the list is loaded again.
+        /// Leaves selection mode and unchecks every item. Each item's IsSelectAll is raised for the
+        /// bulk change and cleared after it, as SelectAll does, so the items can be opened again.
         /// </summary>
         public Command CancelCommand()
         {
@@ -338,6 +338,7 @@ namespace PELROBEX.ViewModels
                     {
                         n.IsChecked = false;
                     }
+                    n.IsSelectAll = false;
                 }
                 SetNavBar();
             });

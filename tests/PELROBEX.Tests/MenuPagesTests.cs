@@ -8,13 +8,14 @@ namespace PELROBEX.Tests
     public class MenuPagesTests
     {
         [Fact]
-        public void Notifications_open_the_vehicle_or_their_text()
+        public void Notifications_open_the_vehicle_or_their_text_also_after_a_cancelled_selection()
         {
             using var session = new Session();
             var screen = session.Do("tap Notifications");
             Assert.Contains("[0] Auction today", screen);
             Assert.Contains("[1] Lot A001 on auction", screen);
-            screen = session.Do("select NotificationList 0");
+            Assert.Contains("Ticked: False", session.Do("tap ThirdToolbar"));
+            screen = session.Do("tap Cancel", "select NotificationList 0");
             Assert.Contains("== NotificationDetailPage", screen);
             Assert.Contains("Open the calendar to see the catalogue.", screen);
             Assert.Contains("== ProductDetailPage", session.Do("tap Back", "select NotificationList 1"));
