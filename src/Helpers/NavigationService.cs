@@ -49,6 +49,10 @@ namespace PELROBEX.Helpers
                             // Dropping the token makes later requests unauthenticated until the
                             // next login.
                             HttpClientExtension.Token = null;
+                            // A 401 mostly answers the loads of a page just opened, while the
+                            // navigation gate is still closed; it is opened here, as
+                            // NotificationPageViewModel.CheckLogin does, so the login page opens.
+                            ViewModelBase.IsNavigating = false;
                             vm.Navigate(new NavigationPage(ViewFactory.CreatePage<LoginPageViewModel, LoginPage>((LoginPageViewModel viewmodel, LoginPage page) =>
                             {
                                 // Always true, whatever isFromUnauthorized was passed.

@@ -85,13 +85,13 @@ namespace PELROBEX.Tests
         {
             using var session = new Session();
             Assert.Contains("== MyAccountPage", session.SignIn("visitor01", "Visitor@1234"));
-            session.Do("menu \"Report a problem\"", "pick RequestType 1", "type Subject Slow", "type Description Slow pages");
+            // The server forgets the token; the next page's loads are answered 401 while it opens.
             session.Store.Tokens.Clear();
-            var screen = session.Do("tap Submit");
+            var screen = session.Do("tap Search");
             Assert.Contains("[toast Warning] Your session has expired. Please sign in again.", screen);
             Assert.Contains("== LoginPage", screen);
             Assert.Null(HttpClientExtension.Token);
-            Assert.Empty(session.Store.Problems);
+            Assert.Equal("", App.UserAccount.UserCode);
         }
 
         [Fact]
