@@ -1,8 +1,6 @@
-using System;
 using PELROBEX.ViewModels;
 using SS.Xamarin.Controls;
 using Xamarin.Forms;
-using XLabs;
 
 namespace PELROBEX.Views
 {
@@ -14,16 +12,11 @@ namespace PELROBEX.Views
 
             // ConfirmCommand needs the three checks the view model runs per field; each field runs
             // its check when the user leaves it (checking on every keystroke would toast per key).
-            Check(OldPassword, () => ViewModel.OldPasswordUnFocusCommand);
-            Check(NewPassword, () => ViewModel.NewPasswordUnFocusCommand);
-            Check(ConfirmNewPassword, () => ViewModel.ConfirmNewPasswordUnFocusCommand);
+            OldPassword.Unfocused += (sender, e) => ViewModel.OldPasswordUnFocusCommand.Execute(e.IsFocused);
+            NewPassword.Unfocused += (sender, e) => ViewModel.NewPasswordUnFocusCommand.Execute(e.IsFocused);
+            ConfirmNewPassword.Unfocused += (sender, e) => ViewModel.ConfirmNewPasswordUnFocusCommand.Execute(e.IsFocused);
         }
 
         ChangePasswordPageViewModel ViewModel => BindingContext as ChangePasswordPageViewModel;
-
-        static void Check(Entry entry, Func<RelayCommand<bool>> command)
-        {
-            entry.Unfocused += (sender, e) => command().Execute(e.IsFocused);
-        }
     }
 }

@@ -1,8 +1,6 @@
-using System;
 using PELROBEX.ViewModels;
 using SS.Xamarin.Controls;
 using Xamarin.Forms;
-using XLabs;
 
 namespace PELROBEX.Views
 {
@@ -14,16 +12,11 @@ namespace PELROBEX.Views
 
             // NextPage needs the three checks the view model runs per field; each field runs its
             // check when it loses focus.
-            Check(UserCode, () => ViewModel.UserCodeUnFocusCommand);
-            Check(Password, () => ViewModel.PasswordUnFocusCommand);
-            Check(ConfirmPassword, () => ViewModel.ConfirmPasswordUnFocusCommand);
+            UserCode.Unfocused += (sender, e) => ViewModel.UserCodeUnFocusCommand.Execute(e.IsFocused);
+            Password.Unfocused += (sender, e) => ViewModel.PasswordUnFocusCommand.Execute(e.IsFocused);
+            ConfirmPassword.Unfocused += (sender, e) => ViewModel.ConfirmPasswordUnFocusCommand.Execute(e.IsFocused);
         }
 
         RegisterDetailPageViewModel ViewModel => BindingContext as RegisterDetailPageViewModel;
-
-        static void Check(Entry entry, Func<RelayCommand<bool>> command)
-        {
-            entry.Unfocused += (sender, e) => command().Execute(e.IsFocused);
-        }
     }
 }

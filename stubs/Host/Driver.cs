@@ -17,10 +17,17 @@ namespace PELROBEX.Host
     public class Driver : IDisposable
     {
         /// <summary>
-        /// Idle means: main queue empty and no request in flight for this long (outlasting the app's own 1000 ms
+        /// Idle means: main queue empty, no pool work waiting and no request in flight for this long (outlasting the app's own 1000 ms
         /// navigation gate), or the upper bound has passed.
         /// </summary>
         private const int QuietMs = 1500, LimitMs = 20000;
+
+        static Driver()
+        {
+            // View models block on requests while they are built; enough pool threads keep their loads from queueing
+            // behind each other.
+            ThreadPool.SetMinThreads(32, 32);
+        }
 
         private readonly TextWriter output;
         private readonly StringBuilder printed = new StringBuilder();
@@ -288,7 +295,7 @@ namespace PELROBEX.Host
         private string Show()
         {
             var until = Environment.TickCount64 + LimitMs;
-            while (!(main.IsIdle && http.InFlight == 0 && Environment.TickCount64 - Math.Max(main.LastBusy, http.LastDone) >= QuietMs))
+            while (!(main.IsIdle && http.InFlight == 0 && ThreadPool.PendingWorkItemCount == 0 && Environment.TickCount64 - Math.Max(main.LastBusy, http.LastDone) >= QuietMs))
             {
                 if (Environment.TickCount64 > until)
                 {

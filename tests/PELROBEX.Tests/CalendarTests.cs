@@ -10,15 +10,6 @@ namespace PELROBEX.Tests
     /// </summary>
     public class CalendarTests
     {
-        /// <summary>
-        /// The item codes of the list NAME on the screen, in order.
-        /// </summary>
-        private static List<string> Items(string screen, string name)
-        {
-            var list = Regex.Match(screen, $@"^  {name}:\r?\n((?:    \[\d+\].*\r?\n?)*)", RegexOptions.Multiline).Groups[1].Value;
-            return Regex.Matches(list, @"\[\d+\] (\S+)").Select(m => m.Groups[1].Value).ToList();
-        }
-
         [Fact]
         public void Picking_an_auction_date_lists_that_days_lanes()
         {
@@ -29,7 +20,7 @@ namespace PELROBEX.Tests
             Assert.Contains("[0] Chiang Mai  | Lane 1 | 09:30:00", screen);
             Assert.Contains("[1] Chiang Mai  | Lane 2 | 13:00:00", screen);
             Assert.Contains("[2] Khon Kaen  | Lane 1 | 15:00:00", screen);
-            Assert.Equal(session.Store.Lanes.Count(l => l.Date == day), Items(screen, "Lanes").Count);
+            Assert.Equal(session.Store.Lanes.Count(l => l.Date == day), Session.Items(screen, "Lanes").Count);
         }
 
         [Fact]
@@ -40,7 +31,7 @@ namespace PELROBEX.Tests
             Assert.DoesNotContain(session.Store.Lanes, l => l.Date == day);
             var screen = session.Do($"type Date {day.ToString("d MMM yyyy", CultureInfo.InvariantCulture)}");
             Assert.Contains("No auction on this date.", screen);
-            Assert.Empty(Items(screen, "Lanes"));
+            Assert.Empty(Session.Items(screen, "Lanes"));
         }
 
         [Fact]
@@ -65,13 +56,13 @@ namespace PELROBEX.Tests
             Assert.Contains("== CatalogPage", screen);
             Assert.Contains("Bang Na, Bangkok Lane 1", screen);
             Assert.Contains("(24 items)", screen);
-            Assert.Equal(lane.Take(20), Items(screen, "List"));
-            Assert.Equal(lane, Items(session.Do("tap \"Load more\""), "List"));
-            Assert.Equal(lane, Items(session.Do("tap \"Load more\""), "List"));
+            Assert.Equal(lane.Take(20), Session.Items(screen, "List"));
+            Assert.Equal(lane, Session.Items(session.Do("tap \"Load more\""), "List"));
+            Assert.Equal(lane, Session.Items(session.Do("tap \"Load more\""), "List"));
             screen = session.Do("tap SecondToolbar");
-            Assert.Equal(lane, Items(screen, "Grid"));
+            Assert.Equal(lane, Session.Items(screen, "Grid"));
             Assert.DoesNotContain("  List:", screen);
-            Assert.Equal(lane, Items(session.Do("tap ThirdToolbar"), "List"));
+            Assert.Equal(lane, Session.Items(session.Do("tap ThirdToolbar"), "List"));
             screen = session.Do("select List 2");
             Assert.Contains("== ProductDetailPage", screen);
             Assert.Contains("1KD-1614", screen);

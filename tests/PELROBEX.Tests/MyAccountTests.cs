@@ -7,12 +7,6 @@ namespace PELROBEX.Tests
     /// </summary>
     public class MyAccountTests
     {
-        private static void SignInBuyer(Session session)
-        {
-            session.SignIn("buyer01", "Buyer@1234");
-            Assert.Contains("== MyAccountPage", session.Do("tap Accept"));
-        }
-
         private static string OpenDocuments(Session session)
         {
             Assert.Contains("== MyAccountPage", session.SignIn("visitor01", "Visitor@1234"));
@@ -44,7 +38,7 @@ namespace PELROBEX.Tests
         public void Favourites_are_selected_all_and_deleted_and_nothing_selected_asks_to_select()
         {
             using var session = new Session();
-            SignInBuyer(session);
+            session.SignInBuyer();
             var list = session.Do("tap Favourites");
             Assert.Contains("V002 | Toyota Yaris 1.2 E", list);
             Assert.Contains("V101 | Honda City 1.5 V", list);
@@ -63,7 +57,7 @@ namespace PELROBEX.Tests
         public void A_proxy_bid_opens_its_vehicle_and_a_selected_one_is_deleted()
         {
             using var session = new Session();
-            SignInBuyer(session);
+            session.SignInBuyer();
             Assert.Contains("V003 | Toyota Camry 2.5 G", session.Do("tap \"Proxy bids\""));
             var detail = session.Do("select List 0");
             Assert.Contains("== ProductDetailPage", detail);
@@ -80,7 +74,7 @@ namespace PELROBEX.Tests
         public void Auction_history_shows_the_years_filters_a_date_and_prints_the_selected_receipts()
         {
             using var session = new Session();
-            SignInBuyer(session);
+            session.SignInBuyer();
             var years = session.Do("tap \"My auctions\"");
             var thisYear = DateTime.Now.Year;
             Assert.Contains($"{thisYear}\n  2\n", years.Replace("\r", ""));
@@ -106,7 +100,7 @@ namespace PELROBEX.Tests
         public void My_information_opens_profile_and_auction_rights_and_keeps_documents_for_visitors()
         {
             using var session = new Session();
-            SignInBuyer(session);
+            session.SignInBuyer();
             session.Do("tap \"My information\"");
             Assert.Contains("! Documents is disabled", session.Do("tap Documents"));
             Assert.Contains("== RegisterProfilePage", session.Do("tap Profile"));

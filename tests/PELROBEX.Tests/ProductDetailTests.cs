@@ -8,12 +8,6 @@ namespace PELROBEX.Tests
     /// </summary>
     public class ProductDetailTests
     {
-        private static void SignInBuyer(Session session)
-        {
-            session.SignIn("buyer01", "Buyer@1234");
-            Assert.Contains("== MyAccountPage", session.Do("tap Accept"));
-        }
-
         private static string OpenV003(Session session) => session.Do("tap Calendar", "select Lanes 0", "select List 2");
 
         private static decimal? BidOnV003(Session session) =>
@@ -43,7 +37,7 @@ namespace PELROBEX.Tests
         public void The_favourite_is_removed_and_added_again_and_my_favourites_shows_it()
         {
             using var session = new Session();
-            SignInBuyer(session);
+            session.SignInBuyer();
             session.Do("tap Favourites");
             Assert.Contains("Toyota Yaris 1.2 E", session.Do("select List 0"));
 
@@ -61,7 +55,7 @@ namespace PELROBEX.Tests
         public void A_proxy_bid_is_saved_and_cancelled()
         {
             using var session = new Session();
-            SignInBuyer(session);
+            session.SignInBuyer();
             Assert.Contains("TxtPrice = 420,000", OpenV003(session));
 
             Assert.Contains("TxtPrice = 450,000", session.Do("type TxtPrice 450000"));
@@ -80,7 +74,7 @@ namespace PELROBEX.Tests
         public void The_price_rules_refuse_a_bad_price_and_leaving_with_a_changed_price_asks_first()
         {
             using var session = new Session();
-            SignInBuyer(session);
+            session.SignInBuyer();
             OpenV003(session);
             Assert.Contains("! Proxy bid is disabled", session.Do("tap \"Proxy bid\""));
 
@@ -114,7 +108,7 @@ namespace PELROBEX.Tests
         public void The_receipt_of_an_own_item_from_the_auction_history_prints()
         {
             using var session = new Session();
-            SignInBuyer(session);
+            session.SignInBuyer();
             session.Do("tap \"My auctions\"", "tap CurrentYear", "select Dates 0");
             var detail = session.Do("select Items 1");
             Assert.Contains("Honda City 1.5 V", detail);

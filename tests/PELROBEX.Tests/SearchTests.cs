@@ -8,12 +8,6 @@ namespace PELROBEX.Tests
     /// </summary>
     public class SearchTests
     {
-        private static List<string> Items(string screen, string name)
-        {
-            var list = Regex.Match(screen, $@"^  {name}:\r?\n((?:    \[\d+\].*\r?\n?)*)", RegexOptions.Multiline).Groups[1].Value;
-            return Regex.Matches(list, @"\[\d+\] (\S+)").Select(m => m.Groups[1].Value).ToList();
-        }
-
         [Fact]
         public void A_search_lists_the_matching_vehicles_up_for_auction_pages_on_switches_to_grid_and_back_keeps_the_criteria()
         {
@@ -24,14 +18,14 @@ namespace PELROBEX.Tests
             Assert.True(expected.Count > 20);
             var screen = session.Do("tap Search", "pick Category 1", "pick Brand 1", "pick Model 1", "tap \"Find vehicles\"");
             Assert.Contains("== SearchResultPage", screen);
-            Assert.Equal(20, Items(screen, "List").Count);
+            Assert.Equal(20, Session.Items(screen, "List").Count);
             screen = session.Do("tap \"Load more\"");
-            Assert.Equal(expected, Items(screen, "List").OrderBy(c => c).ToList());
+            Assert.Equal(expected, Session.Items(screen, "List").OrderBy(c => c).ToList());
             screen = session.Do("tap SecondToolbar");
             Assert.DoesNotContain("  List:", screen);
-            Assert.Equal(expected, Items(screen, "Grid").OrderBy(c => c).ToList());
+            Assert.Equal(expected, Session.Items(screen, "Grid").OrderBy(c => c).ToList());
             Assert.Contains("== ProductDetailPage", session.Do("select Grid 0"));
-            Assert.Equal(expected, Items(session.Do("tap Back"), "Grid").OrderBy(c => c).ToList());
+            Assert.Equal(expected, Session.Items(session.Do("tap Back"), "Grid").OrderBy(c => c).ToList());
             screen = session.Do("tap Back");
             Assert.Contains("== SearchPage", screen);
             Assert.Contains("Category: Car of 4", screen);
@@ -62,7 +56,7 @@ namespace PELROBEX.Tests
             Assert.Contains("SubModel: Sub-model of 1", screen);
             screen = session.Do("tap \"Find vehicles\"");
             Assert.Contains("== SearchResultPage", screen);
-            Assert.Equal(new[] { "V103" }, Items(screen, "List"));
+            Assert.Equal(new[] { "V103" }, Session.Items(screen, "List"));
         }
 
         [Fact]
@@ -72,7 +66,7 @@ namespace PELROBEX.Tests
             var screen = session.Do("tap Search", "pick Category 1", "pick Brand 4", "pick Year 1", "tap \"Find vehicles\"");
             Assert.Contains("== SearchResultPage", screen);
             Assert.Contains("No items found", screen);
-            Assert.Empty(Items(screen, "List"));
+            Assert.Empty(Session.Items(screen, "List"));
         }
     }
 }

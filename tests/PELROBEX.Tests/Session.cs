@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using PELROBEX.Host;
@@ -49,6 +50,24 @@ namespace PELROBEX.Tests
         public string SignIn(string userCode, string password)
         {
             return Do("tap LiveBid", $"type UserCode {userCode}", $"type Password {password}", "tap Login");
+        }
+
+        /// <summary>
+        /// Signs the buyer in, accepting the auction policy the buyer is shown.
+        /// </summary>
+        public void SignInBuyer()
+        {
+            SignIn("buyer01", "Buyer@1234");
+            Assert.Contains("== MyAccountPage", Do("tap Accept"));
+        }
+
+        /// <summary>
+        /// The first word of each item of the list NAME on the screen (e.g. the item codes), in order.
+        /// </summary>
+        public static List<string> Items(string screen, string name)
+        {
+            var list = Regex.Match(screen, $@"^  {name}:\r?\n((?:    \[\d+\].*\r?\n?)*)", RegexOptions.Multiline).Groups[1].Value;
+            return Regex.Matches(list, @"\[\d+\] (\S+)").Select(m => m.Groups[1].Value).ToList();
         }
 
         public void Dispose()

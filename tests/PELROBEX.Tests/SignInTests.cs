@@ -85,9 +85,10 @@ namespace PELROBEX.Tests
         {
             using var session = new Session();
             Assert.Contains("== MyAccountPage", session.SignIn("visitor01", "Visitor@1234"));
-            // The server forgets the token; the next page's loads are answered 401 while it opens.
+            session.Do("menu \"Report a problem\"", "pick RequestType 3", "type Subject Refund", "type Description Paid twice");
+            // The server forgets the token; the report is answered 401.
             session.Store.Tokens.Clear();
-            var screen = session.Do("tap Search");
+            var screen = session.Do("tap Submit");
             Assert.Contains("[toast Warning] Your session has expired. Please sign in again.", screen);
             Assert.Contains("== LoginPage", screen);
             Assert.Null(HttpClientExtension.Token);
