@@ -253,7 +253,7 @@ namespace PELROBEX.Server
             {
                 CompanyCode = CompanyCode, ItemCode = v.ItemCode, AuctionItemID = v.AuctionItemID, LotNo = v.LotNo,
                 DisplayProductName = v.Name, DisplayLicensePlateNo = v.Plate, Color = v.Color, Year = v.Year.ToString(), Mile = v.Mile,
-                ProductGrade = v.Grade, StartPrice = v.Price, CatalogStatus = IsUpForAuction(v) ? "01" : "03", IsAuction = IsUpForAuction(v),
+                ProductGrade = v.Grade, CatalogStatus = IsUpForAuction(v) ? "01" : "03", IsAuction = IsUpForAuction(v),
                 TimeServer = DateTime.Now, LimitTimeAution = Deadline(v),
                 FavouriteItemID = FavouriteOf(user, v)?.Id ?? 0, IsFavorite = FavouriteOf(user, v) != null,
                 ProxyItemID = bid?.Id ?? 0, IsMyProxyBidItem = bid != null, UserProxyPrice = bid?.Price.ToString("#,0", CultureInfo.InvariantCulture),

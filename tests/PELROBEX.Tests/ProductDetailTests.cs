@@ -19,7 +19,7 @@ namespace PELROBEX.Tests
             using var session = new Session();
             var detail = session.Do("select Lanes 0", "select List 2");
             Assert.StartsWith("== ProductDetailPage", detail.Substring(detail.IndexOf("== ")));
-            foreach (var text in new[] { "Toyota Camry 2.5 G", "1KD-1614", "Lot A003", "Year 2014", "Colour Grey", "Mileage 61,900", "Grade A", "Starting price 400,000", "[2] Photo" })
+            foreach (var text in new[] { "Toyota Camry 2.5 G", "1KD-1614", "Lot A003", "Year 2014", "Colour Grey", "Mileage 61,900", "Grade A", "[2] Photo" })
                 Assert.Contains(text, detail);
             Assert.DoesNotContain("[Show or hide details]", detail);
 

@@ -31,7 +31,6 @@ namespace PELROBEX.DTO.DTOs
         public string Year { get; set; }
         public string Mile { get; set; }
         public string ProductGrade { get; set; }
-        public decimal StartPrice { get; set; }
         /// <summary>
         /// "03" when the catalogue is closed; the item can then not be made a favourite.
         /// </summary>
