@@ -145,10 +145,10 @@ namespace PELROBEX.ViewModels
                     App.UserAccount.UserName = "";
                     App.UserAccount.Email = TranslateLabel.Get("Welcome");
                     App.IsShowIcon = true;
-                    HttpClientExtension.Token = null;
-                    // Not awaited; the token was set to null above, so the logout request is sent
-                    // without it.
+                    // Not awaited; called before the token is cleared, so the logout request is
+                    // sent with it.
                     Logout();
+                    HttpClientExtension.Token = null;
 
                     // Clear last page
                     App.ClearStack();

@@ -97,7 +97,7 @@ namespace PELROBEX.ViewModels
                             await Task.Delay(300);
                             page = new NavigationPage(ViewFactory.CreatePage<RegisterProfilePageViewModel, RegisterProfilePage>((viewModel, registerPage) =>
                             {
-                                viewModel.Initial();
+                                viewModel.Initial(null, true);
                             }));
                         }
                         Navigate(page);
@@ -138,7 +138,7 @@ namespace PELROBEX.ViewModels
                             await Task.Delay(300);
                             page = new NavigationPage(ViewFactory.CreatePage<RegisterAccessAuctionPageViewModel, RegisterAccessAuctionPage>((viewModel, registerPage) =>
                             {
-                                viewModel.Initial();
+                                viewModel.Initial(null, true);
                             }));
                         }
                         Navigate(page);

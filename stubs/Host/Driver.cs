@@ -256,6 +256,14 @@ namespace PELROBEX.Host
         private void Watch(BindableObject item)
         {
             if (!watched.TryAdd(item, null)) return;
+            // As a renderer does, a pop ends after the call has returned, so two pops in a row take two pages.
+            if (item is INavigationPageController navigation)
+                navigation.PopRequested += (sender, e) =>
+                {
+                    var done = new System.Threading.Tasks.TaskCompletionSource<bool>();
+                    main.Post(() => done.SetResult(true));
+                    e.Task = done.Task;
+                };
             item.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == "MainPage" || e.PropertyName == "Detail" || e.PropertyName == "Flyout" || e.PropertyName == "CurrentPage")

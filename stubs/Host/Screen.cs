@@ -173,13 +173,13 @@ namespace PELROBEX.Host
         }
 
         /// <summary>
-        /// The first visible element named NAME (x:Name or AutomationId), else the first whose visible text is NAME.
+        /// The first visible element named NAME (x:Name or AutomationId), else the first Button, then the first Label, whose visible text is NAME.
         /// </summary>
         public static Element Find(Page page, string name)
         {
             var all = All(page).ToList();
             return all.FirstOrDefault(e => Name(e) == name)
-                ?? all.FirstOrDefault(e => (e is Button b && b.Text == name) || (e is Label l && Text(l) == name));
+                ?? all.FirstOrDefault(e => e is Button b && b.Text == name) ?? all.FirstOrDefault(e => e is Label l && Text(l) == name);
         }
     }
 }

@@ -21,7 +21,7 @@ using XLabs.Platform.Services.Media;
 namespace PELROBEX.Host
 {
     /// <summary>
-    /// The phone's device services: what they show is printed, the file picker asks for an answer.
+    /// The phone's device services: what they show is printed, the file picker and the camera ask for an answer.
     /// </summary>
     public class Phone : IToastNotificator, ILocalize, IVersionService, IScreenOrientation, IEventTracker, IRegisterService,
         IDocumentViewer, IResizeImageService, IAndroidExternalStorageWriter, IFilePickerService, IShare, IDevice, IMediaPicker, IUserDialogs
@@ -29,7 +29,7 @@ namespace PELROBEX.Host
         private readonly Action<string> print;
         private readonly Action<Action<string>> ask;
 
-        /// <param name="ask">Hands a callback the user's next answer (the file picker's path).</param>
+        /// <param name="ask">Hands a callback the user's next answer (the file picker's or the camera's path).</param>
         public Phone(Action<string> print, Action<Action<string>> ask)
         {
             this.print = print;
@@ -131,11 +131,25 @@ namespace PELROBEX.Host
             return Task.FromResult(true);
         }
 
-        // This phone has no camera.
         public IMediaPicker MediaPicker => this;
-        public bool IsCameraAvailable => false;
-        public bool IsPhotosSupported => false;
-        public Task<MediaFile> TakePhotoAsync(CameraMediaStorageOptions options) => Task.FromResult<MediaFile>(null);
+        public bool IsCameraAvailable => true;
+        public bool IsPhotosSupported => true;
+
+        /// <summary>
+        /// The camera takes the picture file whose path the user answers; "no" or a missing file cancels, as a user
+        /// leaving the camera does.
+        /// </summary>
+        public Task<MediaFile> TakePhotoAsync(CameraMediaStorageOptions options)
+        {
+            var taken = new TaskCompletionSource<MediaFile>();
+            print("[camera]");
+            ask(path =>
+            {
+                if (string.IsNullOrEmpty(path) || path == "no" || !File.Exists(path)) taken.SetCanceled();
+                else taken.SetResult(new MediaFile(new MemoryStream(File.ReadAllBytes(path))));
+            });
+            return taken.Task;
+        }
 
         // Loading dialogs show nothing here.
         public IDisposable Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null) => new Closed();

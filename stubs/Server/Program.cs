@@ -48,7 +48,7 @@ namespace PELROBEX.Server
             }
             var header = context.Request.Headers.Authorization.ToString();
             var token = header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? header.Substring(7).Trim() : null;
-            var call = new Call { Http = context, Store = store };
+            var call = new Call { Http = context, Store = store, Token = token };
             lock (store) call.User = store.UserOfToken(token);
             if ((!string.IsNullOrEmpty(token) && call.User == null && path.StartsWith("api/")) || (route.NeedsUser && call.User == null))
             {
@@ -74,6 +74,7 @@ namespace PELROBEX.Server
         /// The user of the bearer token; null without one.
         /// </summary>
         public User User { get; set; }
+        public string Token { get; set; }
         public string Body { get; set; }
         public IFormCollection Form { get; set; }
 

@@ -49,7 +49,8 @@ namespace PELROBEX.Server
                 if (!string.IsNullOrEmpty(id) && !c.Store.DeviceIds.Contains(id)) c.Store.DeviceIds.Add(id);
                 return Text("");
             });
-            Get("api/Account/GetLogout", c => Text(""));
+            // Sign-out ends the token it is sent with.
+            Get("api/Account/GetLogout", c => { if (c.Token != null) c.Store.Tokens.Remove(c.Token); return Text(""); });
             Post("api/Log/PostLog", c => { c.Store.Logs.Add(c.Read<ParameterValueDTO>()?.Data); return Text(""); });
 
             Get("api/Parameter/GetConfiguration", c => Json(c.Store.Configuration));
@@ -239,7 +240,7 @@ namespace PELROBEX.Server
             Get("api/Register/GetProductCategory", c => Json(c.Store.CategoriesFor(null, c.BaseUrl)));
             Get("api/Register/GetDefaultMobileByCountry", c => c.Store.MobileDefaults.TryGetValue(c.Q("countryCode"), out var d) ? Json(d) : Bad("The country was not found."));
             Post("api/Register/PostRegisterUser", c => TextOrBad(c.Store.Register(c.Read<RegisterDTO>())));
-            // A new registration confirmed by SMS is created here; an edit stores the new mobile phone.
+            // A new registration confirmed by SMS is created here; an edit stores the profile with its new mobile phone.
             Post("api/Register/PostGetOTP", c =>
             {
                 var data = c.Read<RegisterDTO>();
@@ -247,7 +248,7 @@ namespace PELROBEX.Server
                 if (!data.IsInfoEdit) error = c.Store.Register(data);
                 else if (c.User == null) return Results.Unauthorized();
                 else if (string.IsNullOrEmpty(data.MobilePhone)) error = "Please enter a mobile phone number.";
-                else { error = null; c.User.Profile.Mobile1 = data.MobilePhone; }
+                else if ((error = c.Store.CheckProfile(data, false)) == null) c.Store.UpdateProfile(c.User, data);
                 return JsonOrBad(error, new ConfirmDTO { ConfirmationID = c.Store.NextId(), OTPReferenceCode = Guid.NewGuid().ToString("N").Substring(0, 6).ToUpperInvariant() });
             });
 

@@ -97,15 +97,38 @@ namespace PELROBEX.Tests
         }
 
         [Fact]
-        public void My_information_opens_profile_and_auction_rights_and_keeps_documents_for_visitors()
+        public void The_profile_opens_with_the_stored_data_saves_a_change_and_a_new_mobile_phone_reaches_the_SMS_page()
         {
             using var session = new Session();
             session.SignInBuyer();
             session.Do("tap \"My information\"");
             Assert.Contains("! Documents is disabled", session.Do("tap Documents"));
-            Assert.Contains("== RegisterProfilePage", session.Do("tap Profile"));
-            Assert.Contains("== MyInfoPage", session.Do("tap Back"));
-            Assert.Contains("== RegisterAccessAuctionPage", session.Do("tap \"Auction rights\""));
+            Assert.Contains("Address = 99 Bang Na-Trat Road", session.Do("tap Profile"));
+            Assert.Contains("== MyInfoPage", session.Do("type Address 12 Sukhumvit Road", "tap Next", "tap \"Confirm update\""));
+            var profile = session.Store.FindUser("buyer01").Profile;
+            Assert.Equal("12 Sukhumvit Road", profile.Address);
+            Assert.Contains("Address = 12 Sukhumvit Road", session.Do("tap Profile"));
+            var sms = session.Do("type PostCode 10110", "tap Next", "type MobilePhone +66898765432", "tap Next");
+            Assert.Contains("== ConfirmAccountSMSPage", sms);
+            Assert.Matches("Reference: [0-9A-F]{6}", sms);
+            Assert.Equal("+66898765432", profile.Mobile1);
+            Assert.Equal("10110", profile.PostalCode);
+        }
+
+        [Fact]
+        public void Auction_rights_show_the_buyers_categories_and_a_change_is_stored()
+        {
+            using var session = new Session();
+            session.SignInBuyer();
+            var rights = session.Do("tap \"My information\"", "tap \"Auction rights\"");
+            Assert.Contains("[0] Car | 5,000 | THB | selected: False", rights);
+            Assert.Contains("[2] Other | 3,000 | THB | selected: True", rights);
+            Assert.Contains("Paid: 3,000", rights);
+            rights = session.Do("select listView 0");
+            Assert.Contains("Fee: 5,000", rights);
+            Assert.Contains("To pay: 2,000", rights);
+            Assert.Contains("[toast Info] Please attach the payment slip.", session.Do("tap Send"));
+            Assert.Equal(new[] { "CR", "MT", "OT" }, session.Store.FindUser("buyer01").Categories.OrderBy(c => c));
         }
 
         [Fact]
@@ -132,7 +155,7 @@ namespace PELROBEX.Tests
         }
 
         [Fact]
-        public void A_file_of_a_wrong_type_or_too_large_and_a_missing_camera_are_refused()
+        public void A_file_of_a_wrong_type_or_too_large_is_refused_and_a_photo_is_stored_as_jpg()
         {
             using var session = new Session();
             OpenDocuments(session);
@@ -140,10 +163,14 @@ namespace PELROBEX.Tests
             Assert.Contains("[toast Warning] This file type is not allowed.", session.Do($"answer {TempFile("notes.txt", 10)}"));
             session.Do("tap File");
             Assert.Contains("[toast Warning] File size must not exceed", session.Do($"answer {TempFile("big.pdf", 2097153)}"));
-            var camera = session.Do("tap Camera");
-            Assert.Contains("[toast Error] This device is not supported.", camera);
-            Assert.DoesNotContain("[View 1]", camera);
-            Assert.All(session.Store.FindUser("visitor01").Files, Assert.Null);
+            Assert.DoesNotContain("[View 1]", session.Screen);
+            var photo = TempFile("photo.png", 3000);
+            Assert.Contains("[View 2]", session.Do("tap \"Slot 2\"", "tap Camera", $"answer {photo}"));
+            session.Do("tap Upload");
+            var visitor = session.Store.FindUser("visitor01");
+            Assert.Null(visitor.Files[0]);
+            Assert.Equal(System.IO.File.ReadAllBytes(photo), visitor.Files[1]);
+            Assert.Equal(".jpg", visitor.FileExtensions[1]);
         }
 
         [Fact]

@@ -72,8 +72,10 @@ namespace PELROBEX.Tests
             Assert.Contains("== SettingPage", session.Do("menu Settings"));
             Assert.Contains("== ProblemPage", session.Do("menu \"Report a problem\""));
             Assert.Contains("[open] https://www.example.com/", session.Do("menu \"Our website\""));
+            var token = HttpClientExtension.Token;
             Assert.Contains("== CalendarPage", session.Do("menu \"Log out\""));
             Assert.Null(HttpClientExtension.Token);
+            Assert.DoesNotContain(token, session.Store.Tokens.Keys);
             menu = session.Do("tap Menu");
             Assert.Contains("Welcome", menu);
             Assert.Contains("Log in", menu);
