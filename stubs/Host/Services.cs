@@ -114,14 +114,19 @@ namespace PELROBEX.Host
         }
 
         /// <summary>
+        /// Whether the answer names a file: an empty answer, "no" or a missing file does not.
+        /// </summary>
+        private static bool Answered(string path) => !string.IsNullOrEmpty(path) && path != "no" && File.Exists(path);
+
+        /// <summary>
         /// The file whose path the user answers; an empty answer, "no" or a missing file picks nothing.
         /// </summary>
         public Task<FileData> PickFile()
         {
             var picked = new TaskCompletionSource<FileData>();
             print("[pick file]");
-            ask(path => picked.SetResult(string.IsNullOrEmpty(path) || path == "no" || !File.Exists(path) ? null
-                : new FileData { DataArray = File.ReadAllBytes(path), FileName = Path.GetFileName(path), FilePath = path }));
+            ask(path => picked.SetResult(Answered(path)
+                ? new FileData { DataArray = File.ReadAllBytes(path), FileName = Path.GetFileName(path), FilePath = path } : null));
             return picked.Task;
         }
 
@@ -145,8 +150,8 @@ namespace PELROBEX.Host
             print("[camera]");
             ask(path =>
             {
-                if (string.IsNullOrEmpty(path) || path == "no" || !File.Exists(path)) taken.SetCanceled();
-                else taken.SetResult(new MediaFile(new MemoryStream(File.ReadAllBytes(path))));
+                if (Answered(path)) taken.SetResult(new MediaFile(new MemoryStream(File.ReadAllBytes(path))));
+                else taken.SetCanceled();
             });
             return taken.Task;
         }
