@@ -493,6 +493,10 @@ namespace PELROBEX.ViewModels
                                                 }
                                       ));
                 }
+                // The items keep this view model alive through their TapCommand, so the collection
+                // forced on Back does not drop it; without this its "popped" reload would overwrite
+                // the InitialData that Back rebuilds the results from.
+                MessagingCenter.Unsubscribe<NavBarDTO>(this, "popped");
                 await this.Navigate(page, true, 0, "ProductDetailPage");
                 IsProductSelected = false;
             }
