@@ -268,11 +268,12 @@ namespace PELROBEX
 				
 				dR = dsFlds.Tables["FAS_tGLCatgHeadlnk"].Rows[0];
 				CBOPurpType.ClearSelection();
-				// FindByValue returns null when the stored PurpType is not one of the list items,
-				// so the stored value must match an item or this line throws. ClearSelection must
-				// run first, because a drop-down list that ends up with two selected items fails
-				// when it renders.
-				CBOPurpType.Items.FindByValue(FnChkDBNull(dR["PurpType"], "String").ToString()).Selected = true;
+				// FindByValue returns null when the stored PurpType is not one of the list items;
+				// the list is then left with nothing selected. ClearSelection must run first,
+				// because a drop-down list that ends up with two selected items fails when it
+				// renders.
+				ListItem itmPurpType = CBOPurpType.Items.FindByValue(FnChkDBNull(dR["PurpType"], "String").ToString());
+				if (itmPurpType != null) itmPurpType.Selected = true;
 				TXTPrdId.Text = FnChkDBNull(dR["PrdId"], "String").ToString();
 				DTXTGLHeadId.Text = FnChkDBNull(dR["DGLHeadId"], "String").ToString();
 				TXTGLHeadId.Text = FnChkDBNull(dR["GLHeadId"], "String").ToString();

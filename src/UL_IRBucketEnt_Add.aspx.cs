@@ -361,7 +361,8 @@ namespace PELROBEX
                 // item, and setting Selected on a second item while another is still selected
                 // throws.
                 CBOPurpose.ClearSelection();
-                CBOPurpose.Items.FindByValue(Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["Purpose"]), "String"))).Selected = true;
+                ListItem itmPurpose = CBOPurpose.Items.FindByValue(Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["Purpose"]), "String")));
+                if (itmPurpose != null) itmPurpose.Selected = true;
                 ((TextBox)TTNLowerLmtPerc).Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["LowerLmtPerc"]), "Double"));
                 ((TextBox)TTNUpperLmtPerc).Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["UpperLmtPerc"]), "Double"));
                 MULDescription.Text = objEncoder.Decode(Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["Description"]), "String")));

@@ -192,8 +192,9 @@ namespace PELROBEX
 				DataRow dr1 = dsFlds.Tables["FAS_tGLCatgMst"].Rows[0];
 				CBOCatgPurpId.ClearSelection();
 				// FindByValue returns null when no list item carries the stored value, for example
-				// an empty or unknown purpose id, and setting Selected on it then throws.
-				CBOCatgPurpId.Items.FindByValue(Convert.ToString(FnChkDBNull(dr1["CatgPurpId"],"String"))).Selected = true;
+				// an empty or unknown purpose id; the list is then left with nothing selected.
+				ListItem itmCatgPurpId = CBOCatgPurpId.Items.FindByValue(Convert.ToString(FnChkDBNull(dr1["CatgPurpId"],"String")));
+				if (itmCatgPurpId != null) itmCatgPurpId.Selected = true;
 
 				if (dsFlds.Tables["PELROBEX_tTimeBktData"].Rows.Count <= 0)
 				{
@@ -301,10 +302,6 @@ namespace PELROBEX
 			}
 			return null;
 		}
-		/// <summary>
-		/// DTXTBrId and TXTBrId are not cleared here, so the branch is kept when the other key
-		/// fields are reset.
-		/// </summary>
 		public object FnClearKeyCtls()
 		{
 			try
@@ -312,6 +309,8 @@ namespace PELROBEX
 				CBOCatgPurpId.ClearSelection();
 				DTXTCataID.Text = "";
 				TXTCataID.Text = "";
+				DTXTBrId.Text = "";
+				TXTBrId.Text = "";
 				DTXTPrdId.Text = "";
 				TXTPrdId.Text = "";
 				TXTAsOnDate.Text = "";

@@ -188,8 +188,9 @@ DataRow FAS_tGLCatgMst_Row = dsFlds.Tables["FAS_tGLCatgMst"].Rows[0];
 // A DropDownList refuses to render with more than one selected item. The old selection is cleared
 // before the new one is marked.
 CBOCatgPurpId.ClearSelection();
-// FindByValue returns null when no item has this value, and setting Selected on it then throws.
-CBOCatgPurpId.Items.FindByValue(Conversions.ToString(FnChkDBNull(FAS_tGLCatgMst_Row["CatgPurpId"], "String"))).Selected = true;
+// FindByValue returns null when no item has this value; the list is then left with nothing selected.
+ListItem itmCatgPurpId = CBOCatgPurpId.Items.FindByValue(Conversions.ToString(FnChkDBNull(FAS_tGLCatgMst_Row["CatgPurpId"], "String")));
+if (itmCatgPurpId != null) itmCatgPurpId.Selected = true;
 if ((dsFlds.Tables["PELROBEX_tTimeBktData"].Rows.Count <= 0))
 {
 DataRow oNewRow = dsFlds.Tables["PELROBEX_tTimeBktData"].NewRow();
@@ -307,6 +308,8 @@ HDNDisableAll.Value = "";
 CBOCatgPurpId.ClearSelection();
 DTXTCataID.Text = "";
 TXTCataID.Text = "";
+DTXTBrId.Text = "";
+TXTBrId.Text = "";
 DTXTPrdId.Text = "";
 TXTPrdId.Text = "";
 TXTAsOnDate.Text = "";

@@ -135,9 +135,10 @@ namespace PELROBEX
 				DataRow dsRow= dsFlds.Tables["PELROBEX_tTimeBktEnt"].Rows[0];
 				((TextBox)TXTTimeBktID).Text = Conversions.ToString(FnChkDBNull((dsRow["TimeBktID"]), "String"));
 				CBOPurpose.ClearSelection();
-				// FindByValue returns null when the stored purpose is not in the list, and setting
-				// Selected then throws; ClearSelection first keeps a single item selected.
-				CBOPurpose.Items.FindByValue(Conversions.ToString(FnChkDBNull((dsRow["Purpose"]), "String"))).Selected = true;
+				// FindByValue returns null when the stored purpose is not in the list, which is then
+				// left with nothing selected; ClearSelection first keeps a single item selected.
+				ListItem itmPurpose = CBOPurpose.Items.FindByValue(Conversions.ToString(FnChkDBNull((dsRow["Purpose"]), "String")));
+				if (itmPurpose != null) itmPurpose.Selected = true;
 				((TextBox)TTNLowerLmtYrs).Text = Conversions.ToString(FnChkDBNull((dsRow["LowerLmtYrs"]), "Double"));
 				((TextBox)TTNUpperLmtYrs).Text = Conversions.ToString(FnChkDBNull((dsRow["UpperLmtYrs"]), "Double"));
 				((TextBox)TTNLowerLmtMns).Text = Conversions.ToString(FnChkDBNull((dsRow["LowerLmtMns"]), "Double"));
