@@ -435,7 +435,7 @@ namespace PELROBEX.DTOs
 
 														prevPage1 = new NavigationPage(ViewFactory.CreatePage<CatalogPageViewModel, CatalogPage>(async (viewModel, p) =>
 														{
-															await viewModel.GetData(productList, site, lane, "CalendarPage").ConfigureAwait(false);
+															await viewModel.GetData(productList, site, lane, "CalendarPage").ConfigureAwait(true);
 															viewModel.IsShowList = initialData.IsShowList;
 															viewModel.IsShowThumbnail = !initialData.IsShowList;
 															viewModel.RefreshList();

@@ -55,8 +55,7 @@ namespace PELROBEX.Helpers
                             ViewModelBase.IsNavigating = false;
                             vm.Navigate(new NavigationPage(ViewFactory.CreatePage<LoginPageViewModel, LoginPage>((LoginPageViewModel viewmodel, LoginPage page) =>
                             {
-                                // Always true, whatever isFromUnauthorized was passed.
-                                viewmodel.IsFromUnauthorized = true;
+                                viewmodel.IsFromUnauthorized = isFromUnauthorized;
                                 return;
 
                             })));

@@ -447,7 +447,7 @@ namespace PELROBEX.ViewModels
                         // A short wait runs while the black loading mask is up, before any network
                         // call starts.
                         await Task.Delay(300);
-                        await UploadAttachments().ConfigureAwait(false);
+                        await UploadAttachments().ConfigureAwait(true);
                     }
                     // The page closes only when every slot ends up confirmed. UploadAttachments
                     // sets untouched slots to confirmed, so one failed slot keeps the user on the
@@ -1281,7 +1281,12 @@ namespace PELROBEX.ViewModels
                     {
                         // ReplaceExisting lets the same slot be viewed again under the same name
                         // without a collision error.
-                        filePath = PCLStorage.FileSystem.Current.LocalStorage.CreateFileAsync(filename, PCLStorage.CreationCollisionOption.ReplaceExisting).Result.Path;
+                        PCLStorage.IFile file = PCLStorage.FileSystem.Current.LocalStorage.CreateFileAsync(filename, PCLStorage.CreationCollisionOption.ReplaceExisting).Result;
+                        using (Stream fileStream = file.OpenAsync(PCLStorage.FileAccess.ReadAndWrite).Result)
+                        {
+                            stream.CopyTo(fileStream);
+                        }
+                        filePath = file.Path;
                     }
                 }
 

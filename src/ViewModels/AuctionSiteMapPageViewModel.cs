@@ -86,7 +86,7 @@ namespace PELROBEX.ViewModels
                             {
                                 // On Android the site description is placed in parentheses after
                                 // the query point, as the label for the pin.
-                                Device.OpenUri(new Uri($"geo:{selectedSiteMap.Latitude},{selectedSiteMap.Longitude}?q={selectedSiteMap.Latitude},{selectedSiteMap.Longitude}({selectedSiteMap.AuctionSiteDesc})"));
+                                Device.OpenUri(new Uri($"geo:{selectedSiteMap.Latitude},{selectedSiteMap.Longitude}?q={selectedSiteMap.Latitude},{selectedSiteMap.Longitude}({Uri.EscapeDataString(selectedSiteMap.AuctionSiteDesc ?? "")})"));
                             });
                             break;
                     }
@@ -105,8 +105,9 @@ namespace PELROBEX.ViewModels
             NavBarDetail.IsShowBurger = true;
 
             // The call is not awaited, so the constructor returns before the data arrives and the
-            // list starts out empty.
-            GetData();
+            // list starts out empty. It runs on the main thread, as the list is bound to the page
+            // and the side menu builds this view model on a worker thread.
+            Device.BeginInvokeOnMainThread(() => GetData());
         }
 
         public async Task GetData()
@@ -118,13 +119,13 @@ namespace PELROBEX.ViewModels
                 // 300 ms.
                 await Task.Delay(300);
                 HttpResponseMessage response = await httpClient.SendAsyncWithToken($"{API.BaseUrl}AuctionSiteMap/GetAuctionSiteMap/?companyCode=001", HttpMethod.Get,
-                    null, Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+                    null, Settings.CurrentUserLanguage, "application/json").ConfigureAwait(true);
                 string responseContent = string.Empty;
                 // On a failed or non-OK response the existing list and height stay as they were,
                 // and no message is shown.
                 if (response != null && response.Content != null && response.StatusCode == HttpStatusCode.OK)
                 {
-                    responseContent = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    responseContent = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
                     List<AuctionSiteMapDTO> dt = JsonConvert.DeserializeObject<List<AuctionSiteMapDTO>>(responseContent);
                     ListDatas = new ObservableCollection<AuctionSiteMapDTO>(dt);
                     // The extra 20 units are added on top of one RowHeight per site.

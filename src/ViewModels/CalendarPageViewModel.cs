@@ -143,6 +143,7 @@ namespace PELROBEX.ViewModels
             // only after the catalogue page has been pushed.
             if (!IsLaneSelected)
             {
+                IsLaneSelected = true;
                 List<ProductDTO> productList = null;
                 AuctionSiteDescDTO site = null;
                 Page pg = null;
@@ -175,9 +176,9 @@ namespace PELROBEX.ViewModels
                     HttpResponseMessage responseOrgSite = await client.SendAsyncWithToken(
             API.BaseUrl + "AuctionEvent/GetAuctionEventSite/?auctionEventLaneID=" + lane.auctionEventLaneID.ToString(), System.Net.Http.HttpMethod.Get, null, Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
                     string userOrgResponseStringSite = string.Empty;
-                    // Unlike the item request, any status is read and deserialized here, including
-                    // error responses.
-                    if (responseOrgSite != null && responseOrgSite.Content != null)
+                    // As with the item request, only an OK response is read; otherwise site stays
+                    // null and the catalogue opens without its title.
+                    if (responseOrgSite != null && responseOrgSite.Content != null && responseOrgSite.StatusCode == HttpStatusCode.OK)
                     {
                         userOrgResponseStringSite = await responseOrgSite.Content.ReadAsStringAsync().ConfigureAwait(false);
                         site = JsonConvert.DeserializeObject<AuctionSiteDescDTO>(userOrgResponseStringSite);

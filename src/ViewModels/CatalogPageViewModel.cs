@@ -243,10 +243,11 @@ namespace PELROBEX.ViewModels
             IsRefresh = true;
             Dialogs.ShowLoading("");
             await Task.Delay(300).ConfigureAwait(false);
-            // Clearing is marshalled to the main thread because the collection is bound to the UI.
+            // Clearing is marshalled to the main thread because the collection is bound to the UI;
+            // the fetch waits for it, so it asks for page 1.
             if (reset)
             {
-                Device.BeginInvokeOnMainThread(() =>
+                await Device.InvokeOnMainThreadAsync(() =>
                 {
                     catalogItemList.Clear();
                     PageNum = 1;
@@ -331,7 +332,7 @@ namespace PELROBEX.ViewModels
                 var navTitle = String.Empty;
                 navTitle = String.Format("{0} {1} {2}", auctionSite.AuctionSiteDesc, TranslateLabel.Get(nameof(LangKey.Lane)), auctionSite.AuctionLaneNo);
                 NavBarDetail.NavbarTitle = navTitle;
-                var subTitle2 = String.Format("{0} ({1} {2})", auctionLane.AuctionEventLaneTimeFormat, auctionSite.CountItem, TranslateLabel.Get(nameof(LangKey.LblItem)));
+                var subTitle2 = String.Format("{0} ({1} {2})", auctionLane?.AuctionEventLaneTimeFormat, auctionSite.CountItem, TranslateLabel.Get(nameof(LangKey.LblItem)));
                 NavBarDetail.NavbarSubTitle = String.Format("{0} {1}", TypeConverter.ToDateString(auctionSite.AuctionEventDate, "d MMM yy"), subTitle2);
             }
             else

@@ -42,7 +42,6 @@ namespace PELROBEX.ViewModels
             NavBarDetail.IsShowBack = true;
             NavBarDetail.IsShowIcon = false;
             var task = GetPasswordPolicy();
-            Task.WaitAll(task);
         }
 
         bool isValid = false;
@@ -58,7 +57,9 @@ namespace PELROBEX.ViewModels
                 return new Command(async () =>
                 {
                     await CheckValid();
-                    if (IsValid && ValidOldPassword && ValidNewPassword && ValidConfirmNewPassword)
+                    // IsValid is set only when the server has checked all three fields and changed the
+                    // password; the fields' own checks may not have run yet when Confirm is tapped.
+                    if (IsValid)
                     {
                         if (App.UserAccount.IsForceChangePassword)
                         {
@@ -173,7 +174,7 @@ namespace PELROBEX.ViewModels
             {
                 var getCheckFormat = CheckFormatNewPassword();
                 var getCheckConfirmPassword = CheckConfirmNewPassword();
-                Task.WaitAll(getCheckFormat, getCheckConfirmPassword);
+                await Task.WhenAll(getCheckFormat, getCheckConfirmPassword);
             }
         }
 
@@ -300,11 +301,11 @@ namespace PELROBEX.ViewModels
         public async Task GetPasswordPolicy()
         {
             PasswordPolicy = new PasswordPolicyDTO();
-            var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetPasswordPolicyByUserCode/", HttpMethod.Get, null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+            var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken($"{API.BaseUrl}MyInformation/GetPasswordPolicyByUserCode/", HttpMethod.Get, null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(true);
             string result = string.Empty;
             if (response != null && response.Content != null && response.StatusCode == HttpStatusCode.OK)
             {
-                result = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                result = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
                 PasswordPolicy = JsonConvert.DeserializeObject<PasswordPolicyDTO>(result);
                 if (PasswordPolicy != null)
                 {

@@ -38,7 +38,7 @@ namespace PELROBEX.ViewModels
                 Day = dayTime.Day - 1;
                 Hour = dayTime.Hour;
                 Minute = dayTime.Minute;
-                OnPropertyChanged(nameof(ShowMessageEmail));
+                OnPropertyChanged(nameof(ShowMessageEmailExpiry));
             }
             NavBarDetail.IsShowNavbarTitle = false;
             NavBarDetail.IsShowNavbarSubTitle = false;

@@ -193,10 +193,12 @@ namespace PELROBEX.ViewModels
                 {
                     if (await CheckValid().ConfigureAwait(false))
                     {
+                        // Cleared so that only the call made below can allow the navigation.
+                        IsConfirm = false;
                         RegistrationData.IsConsent = TypeConverter.ToBoolean(result);
                         // A phone holding nothing but the default country code is sent as empty
                         // rather than as a bare prefix.
-                        if (string.IsNullOrEmpty(RegistrationData.MobilePhone.Replace(DefaultMobileCode, "")))
+                        if (string.IsNullOrEmpty(RemoveDefaultMobileCode(RegistrationData.MobilePhone)))
                         {
                             RegistrationData.MobilePhone = string.Empty;
                         }
@@ -341,7 +343,7 @@ namespace PELROBEX.ViewModels
 
                 // The phone format is checked only when something beyond the default country code
                 // was typed.
-                if (!string.IsNullOrEmpty(RegistrationData.MobilePhone.Replace(DefaultMobileCode, "")) && !System.Text.RegularExpressions.Regex.IsMatch(RegistrationData.MobilePhone, MobilePattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                if (!string.IsNullOrEmpty(RemoveDefaultMobileCode(RegistrationData.MobilePhone)) && !System.Text.RegularExpressions.Regex.IsMatch(RegistrationData.MobilePhone, MobilePattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                 {
                     error.AppendLine(TranslateLabel.Get("MobileFormatNotValid"));
                 }
@@ -365,7 +367,7 @@ namespace PELROBEX.ViewModels
                     error.AppendLine(TranslateLabel.Get("EmailFormatNotValid"));
                 }
 
-                if (!string.IsNullOrEmpty(RegistrationData.MobilePhone.Replace(DefaultMobileCode, "")) && !System.Text.RegularExpressions.Regex.IsMatch(RegistrationData.MobilePhone, MobilePattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                if (!string.IsNullOrEmpty(RemoveDefaultMobileCode(RegistrationData.MobilePhone)) && !System.Text.RegularExpressions.Regex.IsMatch(RegistrationData.MobilePhone, MobilePattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                 {
                     error.AppendLine(TranslateLabel.Get("MobileFormatNotValid"));
                 }
@@ -560,7 +562,7 @@ namespace PELROBEX.ViewModels
             // after removing DefaultMobileCode, so an untouched "+66" prefix and an empty value
             // count as the same number.
             RegistrationData.IsChangeEmail = !string.Equals((RegistrationData.EmailTempEdit ?? ""), (RegistrationData.Email ?? ""), StringComparison.OrdinalIgnoreCase);
-            RegistrationData.IsChangeMobilePhone = !string.Equals((RegistrationData.MobilePhoneTempEdit ?? "").Replace(DefaultMobileCode, ""), (RegistrationData.MobilePhone ?? "").Replace(DefaultMobileCode, ""), StringComparison.OrdinalIgnoreCase);
+            RegistrationData.IsChangeMobilePhone = !string.Equals(RemoveDefaultMobileCode(RegistrationData.MobilePhoneTempEdit ?? ""), RemoveDefaultMobileCode(RegistrationData.MobilePhone ?? ""), StringComparison.OrdinalIgnoreCase);
 
             if (string.Equals(propertyName, "Email", StringComparison.OrdinalIgnoreCase)
                 || string.Equals(propertyName, "MobilePhone", StringComparison.OrdinalIgnoreCase))
@@ -626,7 +628,7 @@ namespace PELROBEX.ViewModels
             {
                 if (!InfoEdit)
                 {
-                    if (RegistrationData.ConfirmMethod == 0 && !string.IsNullOrEmpty((RegistrationData.MobilePhone ?? "").Replace(DefaultMobileCode, "")) && RegistrationData.AppceptPolicy)
+                    if (RegistrationData.ConfirmMethod == 0 && !string.IsNullOrEmpty(RemoveDefaultMobileCode(RegistrationData.MobilePhone ?? "")) && RegistrationData.AppceptPolicy)
                     {
                         return true;
                     }
@@ -641,7 +643,7 @@ namespace PELROBEX.ViewModels
                     {
                         return true;
                     }
-                    else if (RegistrationData.ConfirmMethod == 0 && !string.IsNullOrEmpty((RegistrationData.MobilePhone ?? "").Replace(DefaultMobileCode, "")) && RegistrationData.IsChangeMobilePhone)
+                    else if (RegistrationData.ConfirmMethod == 0 && !string.IsNullOrEmpty(RemoveDefaultMobileCode(RegistrationData.MobilePhone ?? "")) && RegistrationData.IsChangeMobilePhone)
                     {
                         return true;
                     }
@@ -668,6 +670,15 @@ namespace PELROBEX.ViewModels
                 SetProperty(ref defaultMobileCode, value);
                 OnPropertyChanged("DefaultMobileCode");
             }
+        }
+
+        /// <summary>
+        /// The phone without the country's default code, or as it is while that code is unknown
+        /// (its request failed).
+        /// </summary>
+        string RemoveDefaultMobileCode(string phone)
+        {
+            return string.IsNullOrEmpty(DefaultMobileCode) ? phone : phone.Replace(DefaultMobileCode, "");
         }
 
         public int MobileMaxLength

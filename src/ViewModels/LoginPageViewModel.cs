@@ -187,7 +187,7 @@ namespace PELROBEX.ViewModels
                     // ProfileCode is the comma list split into entries, e.g. "90,91" gives ["90",
                     // "91"]; InitialUser later checks these entries for the buyer and visitor
                     // topics.
-                    UserLogin.ProfileCode = userObj.profileCodeString.Split(',').ToList();
+                    UserLogin.ProfileCode = userObj.profileCodeString?.Split(',').ToList();
 
                 }
             }

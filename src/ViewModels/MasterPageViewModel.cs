@@ -99,7 +99,7 @@ namespace PELROBEX.ViewModels
                 {
                      Device.BeginInvokeOnMainThread(() =>
                     {
-                        Device.OpenUri(new Uri(value.ProgramPath));
+                        Device.OpenUri(new UriBuilder(value.ProgramPath).Uri);
                     });
                 }
                 else if (!string.IsNullOrEmpty(value.ProgramPath))
@@ -232,7 +232,7 @@ namespace PELROBEX.ViewModels
             }
             IsShowIcon = App.IsShowIcon;
 
-            await GetMenuByProfileCode(App.UserAccount.UserCode).ConfigureAwait(false);
+            await GetMenuByProfileCode(App.UserAccount.UserCode).ConfigureAwait(true);
 
             if (Menu != null)
             {

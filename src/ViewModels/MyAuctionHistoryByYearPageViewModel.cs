@@ -350,8 +350,7 @@ namespace PELROBEX.ViewModels
 
         /// <summary>
         /// Fetches the items for one auction date into the static productList. The loading dialog
-        /// stays up until the request finishes. On failure, productList keeps whatever the previous
-        /// call left.
+        /// stays up until the request finishes. On failure, productList is left null.
         /// </summary>
         public async Task GetAuctionHistoryByDateData(AuctionHistoryDTO his)
         {
@@ -389,6 +388,7 @@ namespace PELROBEX.ViewModels
                 }
                 else
                 {
+                    productList = null;
                     ShowMessage(ToastNotificationType.Error, TranslateLabel.Get("Error"), 5).ConfigureAwait(false);
                 }
             }
@@ -400,6 +400,8 @@ namespace PELROBEX.ViewModels
         /// </summary>
         public async void SelectAccordion(object myAuction)
         {
+            // Read before resetToggle clears every date's IsSelected.
+            bool isOpen = (myAuction as AuctionHistoryDTO)?.IsSelected == true;
             if (PrintItems != null)
             {
                 PrintItems.Clear();
@@ -411,7 +413,7 @@ namespace PELROBEX.ViewModels
 
             if (selectedItems != null)
             {
-                if (selectedItems.IsSelected)
+                if (isOpen)
                 {
                     AuctionHistoryList.All(c => { c.ActiveColor = (Color)App.Current.Resources["whiteColor"]; return true; });
                     AuctionHistoryList.All(c => { c.TxtColor = (Color)App.Current.Resources["blackColor"]; return true; });
@@ -541,7 +543,7 @@ namespace PELROBEX.ViewModels
 
         /// <summary>
         /// Toggles all items of the opened date. Selecting all copies the whole item list into
-        /// PrintItems. Deselecting only swaps the icon, so PrintItems is not emptied here.
+        /// PrintItems. Deselecting empties PrintItems and swaps the icon.
         /// </summary>
         public Command SelectAll()
         {
@@ -556,6 +558,10 @@ namespace PELROBEX.ViewModels
                 }
                 else
                 {
+                    if (PrintItems != null)
+                    {
+                        PrintItems.Clear();
+                    }
                     if (AuctionDateSeleted != null)
                     {
                         NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png");

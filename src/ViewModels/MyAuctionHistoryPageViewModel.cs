@@ -89,10 +89,6 @@ namespace PELROBEX.ViewModels
                 {
                     selectedMyAuction = value;
                     SelectMyAuctionCmd.Execute(null);
-                    Navigate(new NavigationPage((XLabs.Forms.Mvvm.ViewFactory.CreatePage<MyAuctionHistoryByYearPageViewModel, MyAuctionHistoryByYearPage>(async (viewModel, page) =>
-                    {
-                        await viewModel.GetData(selectedMyAuction.Year, "A");
-                    }))), resetPage: false, popPreviousNum: 0, pageName: "MyAuctionHistoryByYear");
                 }
             }
         }

@@ -463,20 +463,19 @@ namespace PELROBEX.ViewModels
             // Requires App.UserAccount to be set; a null account throws here.
             Criteria.UserCode = App.UserAccount.UserCode;
             
-            // The request runs on a background thread; property change notifications raised inside
-            // are sent from that thread.
-            await Task.Run(async () =>
+            // The load and its property change notifications run on the main thread, as the
+            // collections and properties are bound to the page.
+            await Device.InvokeOnMainThreadAsync(async () =>
             {
-                await GetFavoriteData(Criteria).ConfigureAwait(false);
+                await GetFavoriteData(Criteria).ConfigureAwait(true);
                 IsFirstLoad = true;
 
                 OnPropertyChanged("IsFirstLoad");
                 OnPropertyChanged("IsResultNotFound");
-            }).ConfigureAwait(false);
+            }).ConfigureAwait(true);
 
-            // Uses the plain count * row height without the extra 10 that DisplayData adds; with
-            // an empty list this gives 0.
-            ListHeight = ListDatas.Count * RowHeight;
+            // The same height as DisplayData's, with its extra 10 of padding below the last row.
+            ListHeight = ListDatas.Count * RowHeight + 10;
         }
 
         public async Task GetFavoriteData(SearchCriteriaDTO criteria)
@@ -487,11 +486,11 @@ namespace PELROBEX.ViewModels
                                                                                             "&CompanyCode=" + Uri.EscapeDataString(criteria.CompanyCode ?? "") +
                                                                                             "&StatusGroupCode=" + Uri.EscapeDataString(criteria.StatusGroupCode ?? "") +
                                                                                             "&LangCode=" + Uri.EscapeDataString(criteria.LangCode ?? ""),
-                                                            HttpMethod.Get, null, Settings.CurrentUserLanguage ?? "", "application/json").ConfigureAwait(false);
+                                                            HttpMethod.Get, null, Settings.CurrentUserLanguage ?? "", "application/json").ConfigureAwait(true);
 
             if (response != null && response.Content != null && response.StatusCode == HttpStatusCode.OK)
             {
-                string jsonString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                string jsonString = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
                 var result = JsonConvert.DeserializeObject<List<ProductDTO>>(jsonString);
                 // Each item gets its own tap command that routes back to SelectProduct with the
                 // tapped item.

@@ -72,8 +72,9 @@ namespace PELROBEX.ViewModels
         public MyInfoPageViewModel()
         {
             // Not awaited, so the constructor returns before the role check finishes. Until it
-            // does, IsBuyer stays false and buyer-only commands do nothing for a buyer.
-            GetMyAccount();
+            // does, IsBuyer stays false and buyer-only commands do nothing for a buyer. A check
+            // that throws shows the error toast, as a failed request does.
+            GetMyAccount().ContinueWith(t => ShowMessage(SS.Xamarin.ToastNotificationType.Error, TranslateLabel.Get("Error")), TaskContinuationOptions.OnlyOnFaulted);
             NavBarDetail.IsShowBack = true;
             NavBarDetail.Title = TranslateLabel.Get("LblMyInfo");
             NavBarDetail.IsShowNavbarTitle = false;
@@ -211,6 +212,7 @@ namespace PELROBEX.ViewModels
         public void SetIsVisitor(bool isVisitor)
         {
             IsVisitor = isVisitor;
+            OnPropertyChanged("AttachmentsImage");
             OnPropertyChanged("RightImage");
             OnPropertyChanged("PersonalImage");
         }

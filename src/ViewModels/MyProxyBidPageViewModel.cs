@@ -317,7 +317,7 @@ namespace PELROBEX.ViewModels
             {
                 // Selection mode opens only when there is at least one item. It hides navigation
                 // and layout toolbars and shows select, cancel and delete.
-                if (ProxyItems.Count > 0)
+                if (ProxyItems != null && ProxyItems.Count > 0)
                 {
                     NavBarDetail.IsShowIcon = false;
                     NavBarDetail.IsShowBack = false;
@@ -475,16 +475,16 @@ namespace PELROBEX.ViewModels
 
             PreviousPage = previousPage;
 
-            // Loading runs on a thread-pool thread. IsFirstLoad is set only after the fetch, so
-            // "not found" is not shown before the first response.
-            await Task.Run(async () =>
+            // Loading runs on the main thread, as the collections are bound to the page. IsFirstLoad
+            // is set only after the fetch, so "not found" is not shown before the first response.
+            await Device.InvokeOnMainThreadAsync(async () =>
             {
-                await GetProxyBidData(Criteria).ConfigureAwait(false);
+                await GetProxyBidData(Criteria).ConfigureAwait(true);
 
                 IsFirstLoad = true;
                 OnPropertyChanged("IsFirstLoad");
                 OnPropertyChanged("IsResultNotFound");
-            }).ConfigureAwait(false);
+            }).ConfigureAwait(true);
 
             // Runs after the background load finishes. Each row is RowHeight tall, so 5 items at
             // the default 148 give 740.
@@ -503,13 +503,13 @@ namespace PELROBEX.ViewModels
                 + "&CompanyCode=" + Uri.EscapeDataString(criteria.CompanyCode ?? "")
                 + "&StatusGroupCode=" + Uri.EscapeDataString(criteria.StatusGroupCode ?? "")
                 + "&LangCode=" + Uri.EscapeDataString(criteria.LangCode ?? ""),
-                HttpMethod.Get, null, Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+                HttpMethod.Get, null, Settings.CurrentUserLanguage, "application/json").ConfigureAwait(true);
 
             // The list is replaced only on a 200 response whose content deserialises to a non-null
             // list. In every other case, ProxyItems keeps its previous value.
             if (response != null && response.Content != null && response.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                var responseContent = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                var responseContent = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
                 var _data = Newtonsoft.Json.JsonConvert.DeserializeObject<List<ProductDTO>>(responseContent);
 
                 // Each product gets its own tap command that routes to SelectProduct with the
@@ -550,7 +550,7 @@ namespace PELROBEX.ViewModels
                 if (response != null && response.StatusCode == System.Net.HttpStatusCode.BadRequest)
                 {
                     await ShowMessage(ToastNotificationType.Error, content, 5).ConfigureAwait(true);
-                    CancelDelete();
+                    CancelDelete().Execute(null);
                 }
                 else if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
@@ -563,7 +563,7 @@ namespace PELROBEX.ViewModels
                         {
                             ProxyItems.Remove(item);
                         }
-                        CancelDelete();
+                        CancelDelete().Execute(null);
                     });
                 }
             }

@@ -207,9 +207,9 @@ namespace PELROBEX.ViewModels
                 });
             }
 
-            // Blocks the constructor until GetData finishes, so the list is filled before the view
-            // binds.
-            Task.WaitAll(new Task[] { GetData() });
+            // The list is filled on the main thread, as it is bound to the view; the constructor,
+            // which may run on the main thread, does not wait for the request.
+            Device.BeginInvokeOnMainThread(async () => { await GetData(); });
         }
 
         /// <summary>
@@ -374,7 +374,7 @@ namespace PELROBEX.ViewModels
 
         /// <summary>
         /// Toggles one item's check in delete mode, guarded by IsDeleteExecuting so a second tap
-        /// waits until the dialog closes; outside delete mode it opens the item the same way as
+        /// waits until the first is done; outside delete mode it opens the item the same way as
         /// SelectedNotification.
         /// </summary>
         public Command SelectNotification
@@ -402,7 +402,6 @@ namespace PELROBEX.ViewModels
                             IsCheckboxVisible = true;
                             NavBarDetail.IsShowDelete = true;
                             NavBarDetail.IsShowCancel = true;
-                            await this.page.DisplayAlert("Confirm", LabelMessage.DeleteConfirmMessage, LabelMessage.Yes, LabelMessage.No).ConfigureAwait(true);
                             IsDeleteExecuting = false;
                         }
                     }
@@ -486,13 +485,13 @@ namespace PELROBEX.ViewModels
         private async Task GetData()
         {
             var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl
-                + "Notification/GetNotification" + "?deviceID=" + Uri.EscapeDataString(Settings.GetUniqueID ?? ""), HttpMethod.Get).ConfigureAwait(false);
+                + "Notification/GetNotification" + "?deviceID=" + Uri.EscapeDataString(Settings.GetUniqueID ?? ""), HttpMethod.Get).ConfigureAwait(true);
             string content;
             if (response != null && response.Content != null)
             {
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    content = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
                     var notifications = JsonConvert.DeserializeObject<List<NotificationDTO>>(content);
 
                     foreach (NotificationDTO noti in notifications)

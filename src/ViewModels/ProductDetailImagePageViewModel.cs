@@ -62,9 +62,10 @@ namespace PELROBEX.ViewModels
         /// </summary>
         public void Initial(ObservableCollection<ProductDetailImageDTO> productDetailImage, string productName = "", string licensePlateNo = "", int index = 0)
         {
-            // This clears whatever collection is currently held before the reference is replaced,
-            // so a collection passed in by an earlier call is emptied too.
-            ProductDetail.Clear();
+            // This clears the collection currently held before the reference is replaced, unless
+            // it is the one passed in again.
+            if (!ReferenceEquals(ProductDetail, productDetailImage))
+                ProductDetail.Clear();
             this.MainImage = null;
             this.ProductDetail = productDetailImage;
             // Precondition: index must lie within productDetailImage, and the collection must be

@@ -78,10 +78,9 @@ namespace PELROBEX.ViewModels
             {
                 this.IsToggleShowProduct = false;
             }
-            // Initial waits synchronously, so the detail and images are loaded before the share
-            // toolbar item is wired.
-            var task = GetData();
-            Task.WaitAll(task);
+            // The detail and images load on the main thread, as they are bound to the page; Initial,
+            // which may run on the main thread, does not wait for the request.
+            Device.BeginInvokeOnMainThread(async () => { await GetData(); });
             NavBarDetail.ThirdCommand = new NavBarDTO.ToolbarItemCommand(Share);
             NavBarDetail.ThirdToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.share.png");
         }
@@ -411,10 +410,9 @@ namespace PELROBEX.ViewModels
 
         public async Task GetData()
         {
-            // ConfigureAwait(false) here and in GetDetail means the continuations never need the
-            // thread that Initial blocks in Task.WaitAll. The first image becomes the current
-            // page, or null when the list is empty.
-            await this.GetDetail().ConfigureAwait(false);
+            // The continuations here and in GetDetail stay on the main thread that GetData is
+            // started on. The first image becomes the current page, or null when the list is empty.
+            await this.GetDetail().ConfigureAwait(true);
             this.CurrentPage = ProductDetail.ProductDetailImages.FirstOrDefault();
         }
 
@@ -423,12 +421,12 @@ namespace PELROBEX.ViewModels
             // The query string carries companyCode, itemCode and the IsMyItem flag, each
             // URL-escaped, with null codes sent as empty values.
             var result = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl + $"ProductDetail/GetProductDetailByItem/?companyCode={Uri.EscapeDataString(companyCode ?? "")}&itemCode={Uri.EscapeDataString(itemCode ?? "")}&isMyItem={Uri.EscapeDataString(IsMyItem.ToString() ?? "")}", HttpMethod.Get,
-                    null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
+                    null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(true);
             // Only a 200 response with content is applied; any other outcome leaves the previous
             // ProductDetail in place and shows a generic error toast.
             if (result != null && result.Content != null && result.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                var content = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
+                var content = await result.Content.ReadAsStringAsync().ConfigureAwait(true);
                 this.ProductDetail = JsonConvert.DeserializeObject<ProductDetailDTO>(content);
                 // This seeds the saved proxy price, which the proxy button compares against later.
                 // A null or zero price also disables the cancel button through the
@@ -483,25 +481,21 @@ namespace PELROBEX.ViewModels
 
                 foreach (var img in ProductDetail.Images)
                 {
-                    // For non-auction items, an image is kept only when SeqNotShow lists at least
-                    // one sequence and the image's ImageSeq is not among them. If SeqNotShow is
-                    // null or empty, no image is added at all.
+                    // For non-auction items, an image is kept unless SeqNotShow lists its ImageSeq. If
+                    // SeqNotShow is null or empty, every image is added.
                     if (ProductDetail.IsAuction == false)
                     {
-                        if (ProductDetail.SeqNotShow != null && ProductDetail.SeqNotShow.Count > 0)
+                        if (ProductDetail.SeqNotShow == null || ProductDetail.SeqNotShow.Where(x => x == img.ImageSeq).Count() == 0)
                         {
-                            if (ProductDetail.SeqNotShow.Where(x => x == img.ImageSeq).Count() == 0)
+                            ProductDetail.ProductDetailImages.Add(new ProductDetailImageDTO
                             {
-                                ProductDetail.ProductDetailImages.Add(new ProductDetailImageDTO
+                                ProductImage = new UriImageSource
                                 {
-                                    ProductImage = new UriImageSource
-                                    {
-                                        Uri = new Uri(CheckImageAvailableExtension.GetImageSourceOrDefault(img.FilePath, $"{API.Url}Web/PlaceholderImage")),
-                                        CachingEnabled = true,
-                                        CacheValidity = TimeSpan.FromHours(1)
-                                    }
-                                });
-                            }
+                                    Uri = new Uri(CheckImageAvailableExtension.GetImageSourceOrDefault(img.FilePath, $"{API.Url}Web/PlaceholderImage")),
+                                    CachingEnabled = true,
+                                    CacheValidity = TimeSpan.FromHours(1)
+                                }
+                            });
                         }
                     }
                     else
@@ -594,7 +588,7 @@ namespace PELROBEX.ViewModels
                 null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json");
             if (data != null && data.Content != null)
             {
-                var content = await data.Content.ReadAsStringAsync().ConfigureAwait(false);
+                var content = await data.Content.ReadAsStringAsync().ConfigureAwait(true);
                 if (data.StatusCode == HttpStatusCode.BadRequest)
                 {
                     ShowMessage(ToastNotificationType.Error, content);
@@ -626,7 +620,7 @@ namespace PELROBEX.ViewModels
                 null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json");
             if (data != null && data.Content != null)
             {
-                var content = await data.Content.ReadAsStringAsync().ConfigureAwait(false);
+                var content = await data.Content.ReadAsStringAsync().ConfigureAwait(true);
                 if (data.StatusCode == HttpStatusCode.BadRequest)
                 {
                     ShowMessage(ToastNotificationType.Error, content);

@@ -181,15 +181,15 @@ namespace PELROBEX.ViewModels
         }
 
         /// <summary>
-        /// Loads categories with the buyer's current selection. Unlike GetProductCategory this does
-        /// not check for an OK status, so any response body is handed to the deserializer.
+        /// Loads categories with the buyer's current selection. As in GetProductCategory, only an OK
+        /// response is handed to the deserializer.
         /// </summary>
         public async Task GetProductCategoryBuyer(string companyCode = "", string userCode = "")
         {
             var httpRequest = await HttpClientExtension.SendAsyncWithToken(HttpClientExtension.HttpClientInstance, $"{API.BaseUrl}MyInformation/GetProductCategoryBuyer/?" + "companyCode=" + Uri.EscapeDataString(companyCode ?? "") + "&registerUserCode=" + Uri.EscapeDataString(userCode ?? ""), HttpMethod.Get, null).ConfigureAwait(false);
             var result = string.Empty;
 
-            if (httpRequest != null && httpRequest.Content != null)
+            if (httpRequest != null && httpRequest.Content != null && httpRequest.StatusCode == HttpStatusCode.OK)
             {
                 result = await httpRequest.Content.ReadAsStringAsync().ConfigureAwait(false);
                 ProductCategory = Newtonsoft.Json.JsonConvert.DeserializeObject<List<InProductCategory>>(result);
@@ -435,9 +435,9 @@ namespace PELROBEX.ViewModels
                     }
                     else
                     {
-                        // Entries that are already selected are added again, so this list can hold
-                        // duplicates; CalPrice only takes the maximum, so the fee is unaffected.
-                        foreach (var prodType in ProductType.Where(x => (x.MemberFee.ToDecimal() ?? 0) <= productTypePrice).ToList())
+                        // Entries that are already selected stay as they are, so this list holds each
+                        // category once.
+                        foreach (var prodType in ProductType.Where(x => (x.MemberFee.ToDecimal() ?? 0) <= productTypePrice && !x.Checks).ToList())
                         {
                             prodType.Checks = true;
                             RegistrationData.ProductTypeList.Add(new ProductType

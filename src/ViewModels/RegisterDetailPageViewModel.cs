@@ -91,8 +91,8 @@ namespace PELROBEX.ViewModels
 
             using (Dialogs.Loading("", null, null, true, Acr.UserDialogs.MaskType.None))
             {
-                await CheckFormatPassword().ConfigureAwait(false);
-                await CheckConfirmPassword().ConfigureAwait(false);
+                await CheckFormatPassword().ConfigureAwait(true);
+                await CheckConfirmPassword().ConfigureAwait(true);
             }
         }
         private async void ConfirmPasswordUnFocus(bool isFocus)
@@ -149,13 +149,10 @@ namespace PELROBEX.ViewModels
 
         public async Task CheckValidationRegister()
         {
-            string queryValidation = API.BaseUrl + "Register/GetCheckValidationRegister/?"
-               + $"userCode={Uri.EscapeDataString(RegistrationData.UserCode ?? "")}"
-               + $"&password={Uri.EscapeDataString(RegistrationData.Password ?? "")}"
-               + $"&profileCode={Uri.EscapeDataString(RegistrationData.ProfileCode ?? "")}"
-               + $"&confirmPassword={Uri.EscapeDataString(RegistrationData.ConfirmPassword ?? "")}";
+            string queryValidation = API.BaseUrl + "Register/PostCheckValidationRegister";
+            IsValid = false;
 
-            HttpResponseMessage result = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(queryValidation, HttpMethod.Get, null, Settings.CurrentUserLanguage)
+            HttpResponseMessage result = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(queryValidation, HttpMethod.Post, RegistrationData, Settings.CurrentUserLanguage)
                                                         .ConfigureAwait(false);
             if (result != null && result.Content != null)
             {
@@ -264,7 +261,7 @@ namespace PELROBEX.ViewModels
             IsShowPassword = true;
             if (!String.IsNullOrEmpty(RegistrationData.Password))
             {
-                var result = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl + $"Register/GetCheckFormatPassword/?password={Uri.EscapeDataString(RegistrationData.Password ?? "")}&profileCode={Uri.EscapeDataString(RegistrationData.ProfileCode ?? "")}", HttpMethod.Get, null, Settings.CurrentUserLanguage).ConfigureAwait(true);
+                var result = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl + "Register/PostCheckFormatPassword", HttpMethod.Post, RegistrationData, Settings.CurrentUserLanguage).ConfigureAwait(true);
                 string responseString = string.Empty;
                 if (result != null && result.Content != null)
                 {
@@ -276,7 +273,7 @@ namespace PELROBEX.ViewModels
                     }
                     else if (result.StatusCode == HttpStatusCode.OK)
                     {
-                        responseString = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
+                        responseString = await result.Content.ReadAsStringAsync().ConfigureAwait(true);
                         ValidPassword = JsonConvert.DeserializeObject<bool>(responseString);
                         if (ValidPassword)
                         {

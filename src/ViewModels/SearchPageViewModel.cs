@@ -508,9 +508,9 @@ namespace PELROBEX.ViewModels
                         criteria.CompanyCode = "001";
                         criteria.StatusGroupCode = "AU";
                         criteria.LangCode = "TH";
-                        // ConfigureAwait(false) means the page below may be created off the UI
-                        // thread. The results are null when the request fails.
-                        products = await GetData(criteria).ConfigureAwait(false);
+                        // The page below is created back on the UI thread. The results are null
+                        // when the request fails.
+                        products = await GetData(criteria).ConfigureAwait(true);
                         // The callback also stores the results view model on the stack record, so
                         // that record can bring back the page state later.
                         page = new NavigationPage((Page)ViewFactory.CreatePage<SearchResultPageViewModel, SearchResultPage>((x, resultPage) =>
@@ -590,6 +590,8 @@ namespace PELROBEX.ViewModels
         public async Task GetBrand(string productCategoryCode = "")
         {
             var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl + "Search/" + $"GetBrandItemList/?productCategoryCode={Uri.EscapeDataString(productCategoryCode ?? string.Empty)}", HttpMethod.Get, null, Settings.CurrentUserLanguage).ConfigureAwait(false);
+            // A later category change has started its own load, so this one's list is dropped.
+            if (productCategoryCode != ProductCategoryCode) return;
 
             if (response != null && response.Content != null && response.StatusCode == System.Net.HttpStatusCode.OK)
             {
@@ -686,6 +688,8 @@ namespace PELROBEX.ViewModels
         public async Task GetCc(string productCategoryCode)
         {
             var response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl + "Search/" + $"GetCcItemList/?productCategoryCode={Uri.EscapeDataString(productCategoryCode ?? string.Empty)}", HttpMethod.Get, null, Settings.CurrentUserLanguage).ConfigureAwait(false);
+            // A later category change has started its own load, so this one's list is dropped.
+            if (productCategoryCode != ProductCategoryCode) return;
 
             if (response != null && response.Content != null && response.StatusCode == System.Net.HttpStatusCode.OK)
             {

@@ -185,11 +185,11 @@ namespace PELROBEX.ViewModels
             IsRefresh = true;
             Dialogs.ShowLoading("");
             await Task.Delay(200);
-            // The clear and the PageNum reset are queued to the main thread and are not awaited,
-            // so GetSearchData may build its URL before PageNum is back to 1.
+            // The clear and the PageNum reset run on the main thread and are awaited, so
+            // GetSearchData builds its URL with PageNum back at 1.
             if (reset)
             {
-                Device.BeginInvokeOnMainThread
+                await Device.InvokeOnMainThreadAsync
                 (
                     () => 
                     {
@@ -256,9 +256,6 @@ namespace PELROBEX.ViewModels
                 PageNum = 1;
                 await ExecuteRefreshCommand(true).ConfigureAwait(false);
             });
-            // This sets IsShowThumbnail to true even when the list layout was chosen above, so
-            // both flags can be true at once.
-            IsShowThumbnail = true;
         }
 
         /// <summary>
@@ -430,7 +427,8 @@ namespace PELROBEX.ViewModels
             else
             {
                 // The returned task is not awaited, so the toast is shown without holding up the
-                // method.
+                // method. The page is stepped back, so the next refresh asks for it again.
+                PageNum--;
                 ShowMessage(ToastNotificationType.Error, TranslateLabel.Get("Error"), 5).ConfigureAwait(false);
             }
             // This is raised even though the main-thread append above may still be pending, so the
@@ -486,7 +484,7 @@ namespace PELROBEX.ViewModels
                     this.InitialData.IsShowList = this.IsShowList;
                     var selectedProduct = item as ProductDTO;
                     page = new NavigationPage((Page)ViewFactory.CreatePage<ProductDetailPageViewModel, ProductDetailPage>(
-                                                (viewModel, page) =>
+                                                (viewModel, view) =>
                                                 {
                                                     viewModel.Initial(selectedProduct.CompanyCode, selectedProduct.ItemCode, false, "SearchResultPage", InitialData);
                                                     stkObject.BindingContext = viewModel;

@@ -170,12 +170,12 @@ namespace PELROBEX.ViewModels
         {
             // The year and time lists are requested in the current userLanguage, so they are
             // fetched again when the language changes.
-            await this.GetListItemSetting("Year", "Settings/GetYearListItem/" + $"?lang={this.userLanguage}").ConfigureAwait(false);
+            await this.GetListItemSetting("Year", "Settings/GetYearListItem/" + $"?lang={this.userLanguage}").ConfigureAwait(true);
         }
 
         protected async Task GetTimeList()
         {
-            await this.GetListItemSetting("Time", "Settings/GetTimeListItem/" + $"?lang={this.userLanguage}").ConfigureAwait(false);
+            await this.GetListItemSetting("Time", "Settings/GetTimeListItem/" + $"?lang={this.userLanguage}").ConfigureAwait(true);
         }
 
         /// <summary>
@@ -184,13 +184,13 @@ namespace PELROBEX.ViewModels
         /// </summary>
         public async Task GetListItemSetting(string type, string api)
         {
-            var response = await HttpClientExtension.SendAsyncWithToken(HttpClientExtension.HttpClientInstance, API.BaseUrl + api, HttpMethod.Get, null, null).ConfigureAwait(false);
+            var response = await HttpClientExtension.SendAsyncWithToken(HttpClientExtension.HttpClientInstance, API.BaseUrl + api, HttpMethod.Get, null, null).ConfigureAwait(true);
 
             string result = string.Empty;
 
             if (response != null && response.Content != null && response.StatusCode == HttpStatusCode.OK)
             {
-                result = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                result = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
                 if (type == "Lang")
                 {
                     this.LanguageList = JsonConvert.DeserializeObject<List<ListItem>>(result);
@@ -223,10 +223,11 @@ namespace PELROBEX.ViewModels
                 OnPropertyChanged(nameof(this.UserLanguage));
                 // The year and time lists are refetched only when the language really changes.
                 // This check must stay before the line that saves the language, or it would always
-                // be false. Task.WaitAll blocks the caller until both requests have finished.
+                // be false. The caller does not wait: the lists fill in as the responses arrive,
+                // back on the caller's thread.
                 if (Settings.CurrentUserLanguage != userLanguage)
                 {
-                    Task.WaitAll(new Task[] { this.GetYearList(), this.GetTimeList() });
+                    Task.WhenAll(new Task[] { this.GetYearList(), this.GetTimeList() });
                 }
                 Settings.CurrentUserLanguage = userLanguage;
                 if (!string.IsNullOrEmpty(userLanguage) && LanguageList != null && LanguageList.Count > 0)

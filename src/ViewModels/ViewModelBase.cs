@@ -289,7 +289,9 @@ namespace PELROBEX.ViewModels
                     {
                         var mainPage = Application.Current.MainPage as Views.MainPage;
                         var itemPage = new StackObjectDTO();
-                        itemPage.PageName = typeof(Views.LoginPage).ToString().Substring(typeof(Views.LoginPage).ToString().LastIndexOf('.') + 1);
+                        // The page opened below: live bidding for a signed-in user, else the login page.
+                        var pageType = App.UserAccount != null && !string.IsNullOrEmpty(App.UserAccount.UserCode) ? typeof(Views.LiveBidLanesList) : typeof(Views.LoginPage);
+                        itemPage.PageName = pageType.ToString().Substring(pageType.ToString().LastIndexOf('.') + 1);
                         if (mainPage.Detail.Navigation.NavigationStack.Count > 1) itemPage.PageStack = mainPage.Detail.Navigation.NavigationStack;
                         App.PageStack.Add(itemPage);
                     }
@@ -412,7 +414,7 @@ namespace PELROBEX.ViewModels
             
             if (resetPage)
             {
-                if (newPage != null && newPage.CurrentPage != null && mainPage != null && mainPage.Detail != null && mainPage.Detail is NavigationPage && (mainPage.Detail as NavigationPage).GetType() == newPage.CurrentPage.GetType())
+                if (newPage != null && newPage.CurrentPage != null && mainPage != null && mainPage.Detail != null && mainPage.Detail is NavigationPage && (mainPage.Detail as NavigationPage).CurrentPage.GetType() == newPage.CurrentPage.GetType())
                 {
                     // Early returns must clear the gate here, because no Appearing handler was
                     // attached that could clear it.

@@ -107,8 +107,10 @@ namespace PELROBEX.ViewModels
 
             NavBarDetail.IsShowBack = false;
             NavBarDetail.IsShowBurger = true;
-            // The call is not awaited, so the constructor returns before the data arrives.
-            GetData();
+            // The call is not awaited, so the constructor returns before the data arrives. It runs on
+            // the main thread, as the list is bound to the page and the side menu builds this view
+            // model on a worker thread.
+            Device.BeginInvokeOnMainThread(() => GetData());
         }
 
         public async Task GetData()
@@ -120,14 +122,13 @@ namespace PELROBEX.ViewModels
 
                   var url = $"{API.BaseUrl}" + $"AuctionSiteMap/GetWareHouseMap/?companyCode=001";
 
-                    // Because of ConfigureAwait(false), the code after this point may run off the
-                    // UI thread.
-                    HttpResponseMessage response = await client.SendAsyncWithToken(url, HttpMethod.Get, null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage).ConfigureAwait(false);
+                    // The code after this point stays on the main thread that GetData runs on.
+                    HttpResponseMessage response = await client.SendAsyncWithToken(url, HttpMethod.Get, null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage).ConfigureAwait(true);
                 var result = string.Empty;
                 // A null, empty or non-OK response leaves ListDatas and ListHeight as they were.
                 if (response != null && response.Content != null && response.StatusCode == HttpStatusCode.OK)
                 {
-                    result = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    result = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
                     var temp = JsonConvert.DeserializeObject<List<InWareHouseMapDTO>>(result);
 
                     ListDatas = new ObservableCollection<InWareHouseMapDTO>(temp);

@@ -46,7 +46,7 @@ namespace PELROBEX.Views
                 // The handler is detached while the text is rewritten, so stripping commas does
                 // not count as an edit.
                 TxtPrice.TextChanged -= TextChanged;
-                TxtPrice.Text = TxtPrice.Text.Replace(",", "");
+                TxtPrice.Text = TxtPrice.Text?.Replace(",", "");
                 TxtPrice.TextChanged += TextChanged;
             };
             TxtPrice.Unfocused += (sender, e) =>
@@ -90,7 +90,7 @@ namespace PELROBEX.Views
         void OnPriceFocused(object sender, FocusEventArgs e)
         {
             TxtPrice.TextChanged -= TextChanged;
-            TxtPrice.Text = TxtPrice.Text.Replace(",", "");
+            TxtPrice.Text = TxtPrice.Text?.Replace(",", "");
             TxtPrice.TextChanged += TextChanged;
 
         }

@@ -228,11 +228,11 @@ namespace PELROBEX.Server
             }, true);
 
             Get("api/Register/GetPolicyMember", c => Json(c.Store.MemberPolicy));
-            Get("api/Register/GetCheckValidationRegister", c => JsonOrBad(c.Store.CheckCredentials(c.Q("userCode"), c.Q("password"), c.Q("confirmPassword"), c.Q("profileCode")), true));
+            Post("api/Register/PostCheckValidationRegister", c => { var r = c.Read<RegisterDTO>(); return JsonOrBad(c.Store.CheckCredentials(r.UserCode, r.Password, r.ConfirmPassword, r.ProfileCode), true); });
             Get("api/Register/GetPasswordPolicy", c => Json(Policy(c)));
             // true when the code is still free.
             Get("api/Register/GetCheckDuplicateUserCode", c => c.Q("userCode").Trim() == "" ? Bad("Please enter a user code.") : Json(c.Store.FindUser(c.Q("userCode")) == null));
-            Get("api/Register/GetCheckFormatPassword", c => Json(c.Store.IsPasswordFormatValid(c.Q("password"))));
+            Post("api/Register/PostCheckFormatPassword", c => Json(c.Store.IsPasswordFormatValid(c.Read<RegisterDTO>().Password)));
             Get("api/Register/GetPrefix", c => Json(Items(c.Store.Prefixes.Where(p => p.Parent == c.Q("prefixType")))));
             Get("api/Register/GetCountry", c => Json(Items(c.Store.Countries)));
             Get("api/Register/GetProvince", c => Json(Items(c.Store.Provinces.Where(p => p.Parent == c.Q("countryCode")))));

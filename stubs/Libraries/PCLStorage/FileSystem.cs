@@ -12,9 +12,16 @@ namespace PCLStorage
         OpenIfExists
     }
 
+    public enum FileAccess
+    {
+        Read,
+        ReadAndWrite
+    }
+
     public interface IFile
     {
         string Path { get; }
+        Task<Stream> OpenAsync(FileAccess fileAccess);
     }
 
     public interface IFolder
@@ -68,6 +75,9 @@ namespace PCLStorage
             }
 
             public string Path { get; }
+
+            public Task<Stream> OpenAsync(FileAccess fileAccess) =>
+                Task.FromResult<Stream>(new FileStream(Path, FileMode.Open, fileAccess == FileAccess.Read ? System.IO.FileAccess.Read : System.IO.FileAccess.ReadWrite));
         }
     }
 }
