@@ -78,9 +78,10 @@ namespace PELROBEX.ViewModels
             {
                 this.IsToggleShowProduct = false;
             }
-            // The detail and images load on the main thread, as they are bound to the page; Initial,
-            // which may run on the main thread, does not wait for the request.
-            Device.BeginInvokeOnMainThread(async () => { await GetData(); });
+            // Initial waits synchronously, so the detail and images are loaded before the share
+            // toolbar item is wired.
+            var task = GetData();
+            Task.WaitAll(task);
             NavBarDetail.ThirdCommand = new NavBarDTO.ToolbarItemCommand(Share);
             NavBarDetail.ThirdToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.share.png");
         }
@@ -410,9 +411,10 @@ namespace PELROBEX.ViewModels
 
         public async Task GetData()
         {
-            // The continuations here and in GetDetail stay on the main thread that GetData is
-            // started on. The first image becomes the current page, or null when the list is empty.
-            await this.GetDetail().ConfigureAwait(true);
+            // ConfigureAwait(false) here and in GetDetail means the continuations never need the
+            // thread that Initial blocks in Task.WaitAll. The first image becomes the current
+            // page, or null when the list is empty.
+            await this.GetDetail().ConfigureAwait(false);
             this.CurrentPage = ProductDetail.ProductDetailImages.FirstOrDefault();
         }
 
@@ -421,12 +423,12 @@ namespace PELROBEX.ViewModels
             // The query string carries companyCode, itemCode and the IsMyItem flag, each
             // URL-escaped, with null codes sent as empty values.
             var result = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(API.BaseUrl + $"ProductDetail/GetProductDetailByItem/?companyCode={Uri.EscapeDataString(companyCode ?? "")}&itemCode={Uri.EscapeDataString(itemCode ?? "")}&isMyItem={Uri.EscapeDataString(IsMyItem.ToString() ?? "")}", HttpMethod.Get,
-                    null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(true);
+                    null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json").ConfigureAwait(false);
             // Only a 200 response with content is applied; any other outcome leaves the previous
             // ProductDetail in place and shows a generic error toast.
             if (result != null && result.Content != null && result.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                var content = await result.Content.ReadAsStringAsync().ConfigureAwait(true);
+                var content = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
                 this.ProductDetail = JsonConvert.DeserializeObject<ProductDetailDTO>(content);
                 // This seeds the saved proxy price, which the proxy button compares against later.
                 // A null or zero price also disables the cancel button through the

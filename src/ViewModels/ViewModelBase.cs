@@ -414,7 +414,7 @@ namespace PELROBEX.ViewModels
             
             if (resetPage)
             {
-                if (newPage != null && newPage.CurrentPage != null && mainPage != null && mainPage.Detail != null && mainPage.Detail is NavigationPage && (mainPage.Detail as NavigationPage).CurrentPage.GetType() == newPage.CurrentPage.GetType())
+                if (newPage != null && newPage.CurrentPage != null && mainPage != null && mainPage.Detail != null && mainPage.Detail is NavigationPage && (mainPage.Detail as NavigationPage).GetType() == newPage.CurrentPage.GetType())
                 {
                     // Early returns must clear the gate here, because no Appearing handler was
                     // attached that could clear it.
