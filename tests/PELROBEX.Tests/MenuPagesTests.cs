@@ -15,6 +15,10 @@ namespace PELROBEX.Tests
             Assert.Contains("[0] Auction today", screen);
             Assert.Contains("[1] Lot A001 on auction", screen);
             Assert.Contains("Ticked: False", session.Do("tap ThirdToolbar"));
+            // In selection mode a tap ticks the notification and asks nothing.
+            screen = session.Do("select NotificationList 0");
+            Assert.Contains("[0] Auction today | Ticked: True", screen);
+            Assert.DoesNotContain("[dialog]", screen);
             screen = session.Do("tap Cancel", "select NotificationList 0");
             Assert.Contains("== NotificationDetailPage", screen);
             Assert.Contains("Open the calendar to see the catalogue.", screen);

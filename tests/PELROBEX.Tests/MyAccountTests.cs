@@ -87,9 +87,12 @@ namespace PELROBEX.Tests
             Assert.DoesNotContain("S002", paid);
             session.Do("tap All");
             Assert.Contains("S002 | Honda City 1.5 V", session.Do("select Dates 0"));
+            // A tap on the open date closes it.
+            Assert.DoesNotContain("S002", session.Do("select Dates 0"));
 
-            session.Do("tap ThirdToolbar");
-            Assert.Contains("[toast Error] Please select at least one item.", session.Do("tap Print"));
+            session.Do("select Dates 0", "tap ThirdToolbar");
+            // All ticked and then none: nothing is left to print.
+            Assert.Contains("[toast Error] Please select at least one item.", session.Do("tap SelectAll", "tap SelectAll", "tap Print"));
             session.Do("select Items 1");
             var key = Regex.Match(session.Do("tap Print"), @"\[open\] \S+/api/ProductDetail/GetFile\?key=(\w+)").Groups[1].Value;
             Assert.Contains("S002  Honda City 1.5 V", session.Store.Documents[key]);

@@ -31,6 +31,9 @@ namespace PELROBEX.Tests
             Assert.Contains("== ProductDetailPage", session.Do("tap Back"));
             Assert.DoesNotContain("[toast", session.Do("tap SecondToolbar"));
             Assert.DoesNotContain(session.Store.Favourites, f => f.ItemCode == "V003");
+
+            // A vehicle of last week's lane, no longer up for auction, shows its photos too.
+            Assert.Contains("[0] Photo", session.Do("tap Calendar", "select Dates 0", "select Lanes 0", "select List 0"));
         }
 
         [Fact]
@@ -68,6 +71,18 @@ namespace PELROBEX.Tests
             Assert.Contains("[dialog] Confirm:", session.Do("tap \"Cancel proxy bid\""));
             Assert.Contains("[toast Success] Proxy bid cancelled.", session.Do("answer yes"));
             Assert.Null(BidOnV003(session));
+        }
+
+        [Fact]
+        public void A_first_proxy_bid_is_typed_into_the_empty_price_field_and_saved()
+        {
+            using var session = new Session();
+            session.SignInBuyer();
+            Assert.Contains("TxtPrice = \n", session.Do("tap Calendar", "select Lanes 0", "select List 0").Replace("\r", ""));
+            Assert.Contains("TxtPrice = 200,000", session.Do("type TxtPrice 200000"));
+            session.Do("tap \"Proxy bid\"");
+            Assert.Contains("[toast Success] Proxy bid saved.", session.Do("answer yes"));
+            Assert.Equal(200000m, session.Store.ProxyBids.FirstOrDefault(b => b.UserCode == "buyer01" && b.ItemCode == "V001")?.Price);
         }
 
         [Fact]

@@ -38,6 +38,11 @@ namespace PELROBEX.Tests
             Assert.Contains("[0] Car | 5,000 | THB | selected: False", screen);
             Assert.Contains("[1] Motorcycle | 1,000 | THB | selected: True", screen);
             Assert.Contains("To pay: 3,000", screen);
+            // Other unticked and ticked again while Motorcycle stays ticked, then Motorcycle unticked:
+            // one more tap ticks it again.
+            screen = session.Do("select listView 2", "select listView 2", "select listView 1");
+            Assert.Contains("[1] Motorcycle | 1,000 | THB | selected: False", screen);
+            Assert.Contains("[1] Motorcycle | 1,000 | THB | selected: True", session.Do("select listView 1"));
             Assert.Contains($"[open] {DTO.API.Url}Web/GetPayInSlipFormUrl", session.Do("tap \"Payment method\"", "tap \"Pay-in slip\""));
 
             screen = session.Do("tap Close", "tap Next", "type Email anan@example.com", "toggle AcceptPolicy", "tap Next");
@@ -81,6 +86,24 @@ namespace PELROBEX.Tests
             Assert.Equal(("002", 201, 20101), (user.Profile.CountryCode, user.Profile.ProvinceID, user.Profile.DistrictID));
             Assert.Equal("+8562055512345", user.Profile.Mobile1);
             Assert.Contains("== LoginPage", session.Do("tap \"Go to login\""));
+        }
+
+        [Fact]
+        public void Without_the_countrys_phone_code_the_contact_step_still_opens_and_checks_the_number()
+        {
+            using var session = new Session();
+            session.Store.MobileDefaults.Remove("002");
+            ToRegister(session);
+            ToProfile(session, "visitor", "newvisitor", "Visitor1234");
+            session.Do("tap Corporation", "pick CorporationPrefix 1", "type CorporationName Lao Cars", "type Address 5 Lane Xang Avenue",
+                "pick Country 2", "pick Province 1", "pick District 1");
+            var screen = session.Do("tap Next");
+            Assert.Contains("[toast Error] The country was not found.", screen);
+            Assert.Contains("== ConfirmAccountPage", screen);
+            // The number's rule comes with the country's phone code, so no number passes without it.
+            screen = session.Do("type MobilePhone +8562055512345", "toggle AcceptPolicy", "tap Next");
+            Assert.Contains("[toast Error] The mobile number is not valid.", screen);
+            Assert.Contains("== ConfirmAccountPage", screen);
         }
 
         [Fact]

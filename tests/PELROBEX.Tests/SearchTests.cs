@@ -19,6 +19,7 @@ namespace PELROBEX.Tests
             var screen = session.Do("tap Search", "pick Category 1", "pick Brand 1", "pick Model 1", "tap \"Find vehicles\"");
             Assert.Contains("== SearchResultPage", screen);
             Assert.Equal(20, Session.Items(screen, "List").Count);
+            Assert.DoesNotContain("  Grid:", screen);
             screen = session.Do("tap \"Load more\"");
             Assert.Equal(expected, Session.Items(screen, "List").OrderBy(c => c).ToList());
             screen = session.Do("tap SecondToolbar");

@@ -30,6 +30,14 @@ namespace PELROBEX.Tests
         }
 
         [Fact]
+        public void A_login_answer_without_a_profile_list_still_signs_the_user_in()
+        {
+            using var session = new Session();
+            session.Store.FindUser("visitor01").ProfileCode = null;
+            Assert.Contains("== MyAccountPage", session.SignIn("visitor01", "Visitor@1234"));
+        }
+
+        [Fact]
         public void An_expired_password_forces_the_change_and_the_new_password_is_stored()
         {
             using var session = new Session();
