@@ -41,7 +41,7 @@ namespace PELROBEX.ViewModels
             NavBarDetail.IsShowTitle = true;
             NavBarDetail.IsShowBack = true;
             NavBarDetail.IsShowIcon = false;
-            var task = GetPasswordPolicy();
+            GetPasswordPolicy();
         }
 
         bool isValid = false;

@@ -227,7 +227,8 @@ namespace PELROBEX.ViewModels
                 // back on the caller's thread.
                 if (Settings.CurrentUserLanguage != userLanguage)
                 {
-                    Task.WhenAll(new Task[] { this.GetYearList(), this.GetTimeList() });
+                    this.GetYearList();
+                    this.GetTimeList();
                 }
                 Settings.CurrentUserLanguage = userLanguage;
                 if (!string.IsNullOrEmpty(userLanguage) && LanguageList != null && LanguageList.Count > 0)

@@ -14,7 +14,6 @@ namespace PCLStorage
 
     public enum FileAccess
     {
-        Read,
         ReadAndWrite
     }
 
@@ -77,7 +76,7 @@ namespace PCLStorage
             public string Path { get; }
 
             public Task<Stream> OpenAsync(FileAccess fileAccess) =>
-                Task.FromResult<Stream>(new FileStream(Path, FileMode.Open, fileAccess == FileAccess.Read ? System.IO.FileAccess.Read : System.IO.FileAccess.ReadWrite));
+                Task.FromResult<Stream>(new FileStream(Path, FileMode.Open, System.IO.FileAccess.ReadWrite));
         }
     }
 }
