@@ -49,18 +49,18 @@ namespace PELROBEX
                 {
                     dsFlds.Tables["TBLCONTROL"].Rows.Add(dsFlds.Tables["TBLCONTROL"].NewRow());
                 }
-                var dRow_2 = dsFlds.Tables["TBLCONTROL"].Rows[0];
-                HDNOprBrID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow_2["OprBrID"]), "String"));
-                dRow_2 = null;
+                var dRowControl = dsFlds.Tables["TBLCONTROL"].Rows[0];
+                HDNOprBrID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRowControl["OprBrID"]), "String"));
+                dRowControl = null;
                 if (dsFlds.Tables["TBLCONTROLDEF"].Rows.Count <= 0)
                 {
                     dsFlds.Tables["TBLCONTROLDEF"].Rows.Add(dsFlds.Tables["TBLCONTROLDEF"].NewRow());
                 }
-                var dRow_3 = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
-                HDN_HDU_PK_ID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow_3["HDU_PK_ID"]), "String"));
-                HDN_URL.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow_3["URL"]), "String"));
-                HdnDynTlBrChange.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow_3["DynTlBrChange"]), "String"));
-                dRow_3 = null;
+                var dRowControlDef = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
+                HDN_HDU_PK_ID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRowControlDef["HDU_PK_ID"]), "String"));
+                HDN_URL.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRowControlDef["URL"]), "String"));
+                HdnDynTlBrChange.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRowControlDef["DynTlBrChange"]), "String"));
+                dRowControlDef = null;
                 // TBLOMTASK also gets its guaranteed row before FnGetOMTaskGroup reads from the
                 // dataset.
                 if (dsFlds.Tables["TBLOMTASK"].Rows.Count <= 0)
@@ -395,18 +395,18 @@ namespace PELROBEX
                     {
                         dsFlds.Tables["TBLCONTROL"].Rows.Add(dsFlds.Tables["TBLCONTROL"].NewRow());
                     }
-                    var dRow_2 = dsFlds.Tables["TBLCONTROL"].Rows[0];
-                    dRow_2["OprBrID"] = "";
-                    dRow_2 = null;
+                    var dRowControl = dsFlds.Tables["TBLCONTROL"].Rows[0];
+                    dRowControl["OprBrID"] = "";
+                    dRowControl = null;
                     if (dsFlds.Tables["TBLCONTROLDEF"].Rows.Count <= 0)
                     {
                         dsFlds.Tables["TBLCONTROLDEF"].Rows.Add(dsFlds.Tables["TBLCONTROLDEF"].NewRow());
                     }
-                    var dRow_3 = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
-                    dRow_3["HDU_PK_ID"] = "";
-                    dRow_3["URL"] = "";
-                    dRow_3["DynTlBrChange"] = "";
-                    dRow_3 = null;
+                    var dRowControlDef = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
+                    dRowControlDef["HDU_PK_ID"] = "";
+                    dRowControlDef["URL"] = "";
+                    dRowControlDef["DynTlBrChange"] = "";
+                    dRowControlDef = null;
                     if (dsFlds.Tables["TBLOMTASK"].Rows.Count <= 0)
                     {
                         dsFlds.Tables["TBLOMTASK"].Rows.Add(dsFlds.Tables["TBLOMTASK"].NewRow());
