@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.Data.SqlClient;
-using System.Runtime.CompilerServices;
 using System.Web;
 using System.Web.Security;
 using System.Web.SessionState;
@@ -356,17 +355,17 @@ namespace PELROBEX
                     dsFlds.Tables["PELROBEX_tIRBktEnt"].Rows.Add(dr);
                 }
                 dr = dsFlds.Tables["PELROBEX_tIRBktEnt"].Rows[0];
-                ((TextBox)TXTIRBktID).Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["IRBktID"]), "String"));
+                ((TextBox)TXTIRBktID).Text = Conversions.ToString(FnChkDBNull(dr["IRBktID"], "String"));
                 // Any existing selection is cleared first. This list allows only one selected
                 // item, and setting Selected on a second item while another is still selected
                 // throws.
                 CBOPurpose.ClearSelection();
-                ListItem itmPurpose = CBOPurpose.Items.FindByValue(Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["Purpose"]), "String")));
+                ListItem itmPurpose = CBOPurpose.Items.FindByValue(Conversions.ToString(FnChkDBNull(dr["Purpose"], "String")));
                 if (itmPurpose != null) itmPurpose.Selected = true;
-                ((TextBox)TTNLowerLmtPerc).Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["LowerLmtPerc"]), "Double"));
-                ((TextBox)TTNUpperLmtPerc).Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["UpperLmtPerc"]), "Double"));
-                MULDescription.Text = objEncoder.Decode(Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["Description"]), "String")));
-                ((TextBox)TTNSeqNo).Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dr["SeqNo"]), "Double"));
+                ((TextBox)TTNLowerLmtPerc).Text = Conversions.ToString(FnChkDBNull(dr["LowerLmtPerc"], "Double"));
+                ((TextBox)TTNUpperLmtPerc).Text = Conversions.ToString(FnChkDBNull(dr["UpperLmtPerc"], "Double"));
+                MULDescription.Text = objEncoder.Decode(Conversions.ToString(FnChkDBNull(dr["Description"], "String")));
+                ((TextBox)TTNSeqNo).Text = Conversions.ToString(FnChkDBNull(dr["SeqNo"], "Double"));
                 dr = null;
 
                 if (dsFlds.Tables["TBLCONTROL"].Rows.Count <= 0)
@@ -375,7 +374,7 @@ namespace PELROBEX
                     dsFlds.Tables["TBLCONTROL"].Rows.Add(drContl);
                 }
                 drContl = dsFlds.Tables["TBLCONTROL"].Rows[0];
-                HDNOprBrID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(drContl["OprBrID"]), "String"));
+                HDNOprBrID.Value = Conversions.ToString(FnChkDBNull(drContl["OprBrID"], "String"));
                 drContl = null;
 
                 if (dsFlds.Tables["TBLCONTROLDEF"].Rows.Count <= 0)
@@ -384,9 +383,9 @@ namespace PELROBEX
                     dsFlds.Tables["TBLCONTROLDEF"].Rows.Add(drd);
                 }
                 drd = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
-                HDN_HDU_PK_ID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(drd["HDU_PK_ID"]), "String"));
-                HDN_URL.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(drd["URL"]), "String"));
-                HdnDynTlBrChange.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(drd["DynTlBrChange"]), "String"));
+                HDN_HDU_PK_ID.Value = Conversions.ToString(FnChkDBNull(drd["HDU_PK_ID"], "String"));
+                HDN_URL.Value = Conversions.ToString(FnChkDBNull(drd["URL"], "String"));
+                HdnDynTlBrChange.Value = Conversions.ToString(FnChkDBNull(drd["DynTlBrChange"], "String"));
                 drd = null;
                 if (dsFlds.Tables["TBLOMTASK"].Rows.Count <= 0)
                 {

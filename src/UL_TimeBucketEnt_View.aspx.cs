@@ -2,7 +2,6 @@ using System;
 using System.Web.UI;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 
 namespace PELROBEX
@@ -32,34 +31,34 @@ namespace PELROBEX
                     dsFlds.Tables["PELROBEX_tTimeBktEnt"].Rows.Add(dsFlds.Tables["PELROBEX_tTimeBktEnt"].NewRow());
                 }
                 var dRow = dsFlds.Tables["PELROBEX_tTimeBktEnt"].Rows[0];
-                TXTTimeBktID.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["TimeBktID"]), "String"));
-                VLBPurpose.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["Purpose"]), "String"));
-                VLBLowerLmtYrs.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["LowerLmtYrs"]), "String"));
-                VLBUpperLmtYrs.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["UpperLmtYrs"]), "String"));
-                VLBLowerLmtMns.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["LowerLmtMns"]), "String"));
-                VLBUpperLmtMns.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["UpperLmtMns"]), "String"));
-                VLBLowerLmtDays.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["LowerLmtDays"]), "String"));
-                VLBUpperLmtDays.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["UpperLmtDays"]), "String"));
+                TXTTimeBktID.Text = Conversions.ToString(FnChkDBNull(dRow["TimeBktID"], "String"));
+                VLBPurpose.Text = Conversions.ToString(FnChkDBNull(dRow["Purpose"], "String"));
+                VLBLowerLmtYrs.Text = Conversions.ToString(FnChkDBNull(dRow["LowerLmtYrs"], "String"));
+                VLBUpperLmtYrs.Text = Conversions.ToString(FnChkDBNull(dRow["UpperLmtYrs"], "String"));
+                VLBLowerLmtMns.Text = Conversions.ToString(FnChkDBNull(dRow["LowerLmtMns"], "String"));
+                VLBUpperLmtMns.Text = Conversions.ToString(FnChkDBNull(dRow["UpperLmtMns"], "String"));
+                VLBLowerLmtDays.Text = Conversions.ToString(FnChkDBNull(dRow["LowerLmtDays"], "String"));
+                VLBUpperLmtDays.Text = Conversions.ToString(FnChkDBNull(dRow["UpperLmtDays"], "String"));
                 // Description is the only field passed through objEncoder.Decode, so it is held in
                 // the dataset in encoded form and must be encoded again on its way back.
-                MULDescription.Text = objEncoder.Decode(Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["Description"]), "String")));
-                VLBSeqNo.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["SeqNo"]), "String"));
+                MULDescription.Text = objEncoder.Decode(Conversions.ToString(FnChkDBNull(dRow["Description"], "String")));
+                VLBSeqNo.Text = Conversions.ToString(FnChkDBNull(dRow["SeqNo"], "String"));
                 dRow = null;
                 if (dsFlds.Tables["TBLCONTROL"].Rows.Count <= 0)
                 {
                     dsFlds.Tables["TBLCONTROL"].Rows.Add(dsFlds.Tables["TBLCONTROL"].NewRow());
                 }
                 var dRowControl = dsFlds.Tables["TBLCONTROL"].Rows[0];
-                HDNOprBrID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRowControl["OprBrID"]), "String"));
+                HDNOprBrID.Value = Conversions.ToString(FnChkDBNull(dRowControl["OprBrID"], "String"));
                 dRowControl = null;
                 if (dsFlds.Tables["TBLCONTROLDEF"].Rows.Count <= 0)
                 {
                     dsFlds.Tables["TBLCONTROLDEF"].Rows.Add(dsFlds.Tables["TBLCONTROLDEF"].NewRow());
                 }
                 var dRowControlDef = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
-                HDN_HDU_PK_ID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRowControlDef["HDU_PK_ID"]), "String"));
-                HDN_URL.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRowControlDef["URL"]), "String"));
-                HdnDynTlBrChange.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRowControlDef["DynTlBrChange"]), "String"));
+                HDN_HDU_PK_ID.Value = Conversions.ToString(FnChkDBNull(dRowControlDef["HDU_PK_ID"], "String"));
+                HDN_URL.Value = Conversions.ToString(FnChkDBNull(dRowControlDef["URL"], "String"));
+                HdnDynTlBrChange.Value = Conversions.ToString(FnChkDBNull(dRowControlDef["DynTlBrChange"], "String"));
                 dRowControlDef = null;
                 // TBLOMTASK also gets its guaranteed row before FnGetOMTaskGroup reads from the
                 // dataset.
