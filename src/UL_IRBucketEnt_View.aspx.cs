@@ -38,16 +38,16 @@ namespace PELROBEX
 					dsFlds.Tables["PELROBEX_tIRBktEnt"].Rows.Add(TblRow);
 				}
 				{
-					var withBlock = dsFlds.Tables["PELROBEX_tIRBktEnt"].Rows[0];
-					TXTIRBktID.Text = Convert.ToString(FnChkDBNull(withBlock["IRBktID"], "String"));
-					VLBPurpose.Text = Convert.ToString(FnChkDBNull(withBlock["Purpose"], "String"));
-					VLBLowerLmtPerc.Text = Convert.ToString(FnChkDBNull(withBlock["LowerLmtPerc"], "String"));
-					VLBUpperLmtPerc.Text = Convert.ToString(FnChkDBNull(withBlock["UpperLmtPerc"], "String"));
+					var dr = dsFlds.Tables["PELROBEX_tIRBktEnt"].Rows[0];
+					TXTIRBktID.Text = Convert.ToString(FnChkDBNull(dr["IRBktID"], "String"));
+					VLBPurpose.Text = Convert.ToString(FnChkDBNull(dr["Purpose"], "String"));
+					VLBLowerLmtPerc.Text = Convert.ToString(FnChkDBNull(dr["LowerLmtPerc"], "String"));
+					VLBUpperLmtPerc.Text = Convert.ToString(FnChkDBNull(dr["UpperLmtPerc"], "String"));
 					// Description is stored encoded, so it is decoded for display. FnClearCtls
 					// clears it through the same Decode call so both paths handle the value the
 					// same way.
-					MULDescription.Text = objEncoder.Decode(Convert.ToString(FnChkDBNull(withBlock["Description"], "String")));
-					VLBSeqNo.Text = Convert.ToString(FnChkDBNull(withBlock["SeqNo"], "String"));
+					MULDescription.Text = objEncoder.Decode(Convert.ToString(FnChkDBNull(dr["Description"], "String")));
+					VLBSeqNo.Text = Convert.ToString(FnChkDBNull(dr["SeqNo"], "String"));
 				}
 
 				if (dsFlds.Tables["TBLCONTROL"].Rows.Count <= 0)
@@ -56,8 +56,8 @@ namespace PELROBEX
 					dsFlds.Tables["TBLCONTROL"].Rows.Add(TblRow);
 				}
 				{
-					var withBlock = dsFlds.Tables["TBLCONTROL"].Rows[0];
-					HDNOprBrID.Value = Convert.ToString(FnChkDBNull(withBlock["OprBrID"], "String"));
+					var dr = dsFlds.Tables["TBLCONTROL"].Rows[0];
+					HDNOprBrID.Value = Convert.ToString(FnChkDBNull(dr["OprBrID"], "String"));
 				}
 
 				if (dsFlds.Tables["TBLCONTROLDEF"].Rows.Count <= 0)
@@ -66,10 +66,10 @@ namespace PELROBEX
 					dsFlds.Tables["TBLCONTROLDEF"].Rows.Add(TblRow);
 				}
 				{
-					var withBlock = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
-					HDN_HDU_PK_ID.Value = Convert.ToString(FnChkDBNull(withBlock["HDU_PK_ID"], "String"));
-					HDN_URL.Value = Convert.ToString(FnChkDBNull(withBlock["URL"], "String"));
-					HdnDynTlBrChange.Value = Convert.ToString(FnChkDBNull(withBlock["DynTlBrChange"], "String"));
+					var dr = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
+					HDN_HDU_PK_ID.Value = Convert.ToString(FnChkDBNull(dr["HDU_PK_ID"], "String"));
+					HDN_URL.Value = Convert.ToString(FnChkDBNull(dr["URL"], "String"));
+					HdnDynTlBrChange.Value = Convert.ToString(FnChkDBNull(dr["DynTlBrChange"], "String"));
 				}
 
 				if (dsFlds.Tables["TBLOMTASK"].Rows.Count <= 0)
@@ -337,13 +337,13 @@ namespace PELROBEX
 					dsFlds.Tables["PELROBEX_tIRBktEnt"].Rows.Add(TblRow);
 				}
 				{
-					var withBlock = dsFlds.Tables["PELROBEX_tIRBktEnt"].Rows[0];
-					withBlock["IRBktID"] = "";
-					withBlock["Purpose"] = "";
-					withBlock["LowerLmtPerc"] = "";
-					withBlock["UpperLmtPerc"] = "";
-					withBlock["Description"] = "";
-					withBlock["SeqNo"] = "";
+					var dr = dsFlds.Tables["PELROBEX_tIRBktEnt"].Rows[0];
+					dr["IRBktID"] = "";
+					dr["Purpose"] = "";
+					dr["LowerLmtPerc"] = "";
+					dr["UpperLmtPerc"] = "";
+					dr["Description"] = "";
+					dr["SeqNo"] = "";
 				}
 				if (dsFlds.Tables["TBLCONTROL"].Rows.Count <= 0)
 				{
@@ -351,8 +351,8 @@ namespace PELROBEX
 					dsFlds.Tables["TBLCONTROL"].Rows.Add(TblRow);
 				}
 				{
-					var withBlock = dsFlds.Tables["TBLCONTROL"].Rows[0];
-					withBlock["OprBrID"] = "";
+					var dr = dsFlds.Tables["TBLCONTROL"].Rows[0];
+					dr["OprBrID"] = "";
 				}
 				if (dsFlds.Tables["TBLCONTROLDEF"].Rows.Count <= 0)
 				{
@@ -360,10 +360,10 @@ namespace PELROBEX
 					dsFlds.Tables["TBLCONTROLDEF"].Rows.Add(TblRow);
 				}
 				{
-					var withBlock = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
-					withBlock["HDU_PK_ID"] = "";
-					withBlock["URL"] = "";
-					withBlock["DynTlBrChange"] = "";
+					var dr = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
+					dr["HDU_PK_ID"] = "";
+					dr["URL"] = "";
+					dr["DynTlBrChange"] = "";
 				}
 				if (dsFlds.Tables["TBLOMTASK"].Rows.Count <= 0)
 				{
