@@ -553,7 +553,6 @@ namespace PELROBEX
 		}
 		string FnSplitTaskGrp(string Value, string FnName)
 		{
-			string FnSplitTaskGrp = default(string);
 			int k;
 			int UB;
 			string[] TaskSplit = default(string[]);
@@ -578,17 +577,15 @@ namespace PELROBEX
 						FnExeCuteServerTasks(TaskSplit[k]);
 					}
 				}
-				FnSplitTaskGrp = FuncReturn;
 			}
 			catch (Exception ex)
 			{
 				throw;
 			}
-			return FnSplitTaskGrp;
+			return FuncReturn;
 		}
 		public string FnExecuteTask(bool IsFromPB = false)
 		{
-			string FnExecuteTask = default(string);
 			try
 			{
 				// The task list read from evTaskName is kept in view state so it is still there on
@@ -623,7 +620,7 @@ namespace PELROBEX
 			{
 				throw;
 			}
-			return FnExecuteTask;
+			return null;
 		}
 		public string FnXMLforCaption()
 		{
@@ -631,8 +628,7 @@ namespace PELROBEX
 			{
 				// Captions are fixed here, keyed by control name. A control renamed on the page
 				// needs its PageCtlName changed to match, or it loses its caption.
-				string FnXMLforCaption = "<DETAIL>" + "  <Table>    <PageCtlName>Description</PageCtlName>    <PageCtlCaption>Description</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>Interests</PageCtlName>    <PageCtlCaption>Interests</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>IRBktID</PageCtlName>    <PageCtlCaption>IR Bucket ID</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>LowerLmtPerc</PageCtlName>    <PageCtlCaption>Lower Limit Percentage</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>OprBrID</PageCtlName>    <PageCtlCaption />  </Table>" + "  <Table>    <PageCtlName>PGCaption</PageCtlName>    <PageCtlCaption>Interest Rate Bucket Entity</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>Purpose</PageCtlName>    <PageCtlCaption>Purpose</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>SeqNo</PageCtlName>    <PageCtlCaption>Sequence Number</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>SequenceOrder</PageCtlName>    <PageCtlCaption>SequenceOrder</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>UpperLmtPerc</PageCtlName>    <PageCtlCaption>Upper Limit Percentage</PageCtlCaption>  </Table></DETAIL>";
-				return FnXMLforCaption;
+				return "<DETAIL>" + "  <Table>    <PageCtlName>Description</PageCtlName>    <PageCtlCaption>Description</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>Interests</PageCtlName>    <PageCtlCaption>Interests</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>IRBktID</PageCtlName>    <PageCtlCaption>IR Bucket ID</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>LowerLmtPerc</PageCtlName>    <PageCtlCaption>Lower Limit Percentage</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>OprBrID</PageCtlName>    <PageCtlCaption />  </Table>" + "  <Table>    <PageCtlName>PGCaption</PageCtlName>    <PageCtlCaption>Interest Rate Bucket Entity</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>Purpose</PageCtlName>    <PageCtlCaption>Purpose</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>SeqNo</PageCtlName>    <PageCtlCaption>Sequence Number</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>SequenceOrder</PageCtlName>    <PageCtlCaption>SequenceOrder</PageCtlCaption>  </Table>" + "  <Table>    <PageCtlName>UpperLmtPerc</PageCtlName>    <PageCtlCaption>Upper Limit Percentage</PageCtlCaption>  </Table></DETAIL>";
 			}
 			catch (Exception ex)
 			{
@@ -641,8 +637,7 @@ namespace PELROBEX
 		}
 		object FnExeCuteServerTasks(string TaskName)
 		{
-			object FnExeCuteServerTasks = default(object);
-			return FnExeCuteServerTasks;
+			return null;
 		}
 	}
 }
