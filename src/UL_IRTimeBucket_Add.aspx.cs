@@ -668,7 +668,7 @@ namespace PELROBEX
 		{
 			try
 			{
-				object FnExecuteValues;
+				object result;
 				FnAssignToDataset();
 				// The stamp is the date in the application date format, two spaces, and then the
 				// time of day, for example the formatted date followed by "  14:05:09.1234567".
@@ -677,10 +677,10 @@ namespace PELROBEX
 				// This replaces dsFlds with the server's version, so anything read from the record
 				// set afterwards reflects the saved data rather than what was on the screen.
 				objXmlMsg.FuncGetXMLString(ReturnSet[1], ref ColnEntVar, ref dsFlds, ref StrRtnErrMsg, StrDetXmlSchema);
-				FnExecuteValues = ReturnSet[0];
+				result = ReturnSet[0];
 				// Runs after the response has been loaded, so it works on the returned values.
 				FnExecuteTask(false);
-				return FnExecuteValues;
+				return result;
 			}
 			catch (Exception e)
 			{
@@ -695,14 +695,14 @@ namespace PELROBEX
 		{
 			try
 			{
-				object FnPrintValues;
+				object result;
 				FnAssignToDataset();
 				FnChangeColValues("evDateTime", Strings.Format(DateTime.Now.Date, THEMEPROCBS.Global_asax.DateFormat) + "  " + DateTime.Now.TimeOfDay, false);
 				string[] ReturnSet = objOMan.FnSetToDB(objXmlMsg.FuncSetXMLString(ColnEntVar, dsFlds, StrErrMsg), Convert.ToString(blnAllowOverride));
 				objXmlMsg.FuncGetXMLString(ReturnSet[1], ref ColnEntVar, ref dsFlds, ref StrRtnErrMsg, StrDetXmlSchema);
-				FnPrintValues = ReturnSet[0];
+				result = ReturnSet[0];
 				FnExecuteTask(false);
-				return FnPrintValues;
+				return result;
 			}
 			catch (Exception e)
 			{
