@@ -2,7 +2,6 @@ using System;
 using System.Web.UI;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 
 namespace PELROBEX
@@ -32,35 +31,35 @@ namespace PELROBEX
                     dsFlds.Tables["PELROBEX_tTimeBktEnt"].Rows.Add(dsFlds.Tables["PELROBEX_tTimeBktEnt"].NewRow());
                 }
                 var dRow = dsFlds.Tables["PELROBEX_tTimeBktEnt"].Rows[0];
-                TXTTimeBktID.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["TimeBktID"]), "String"));
-                VLBPurpose.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["Purpose"]), "String"));
-                VLBLowerLmtYrs.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["LowerLmtYrs"]), "String"));
-                VLBUpperLmtYrs.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["UpperLmtYrs"]), "String"));
-                VLBLowerLmtMns.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["LowerLmtMns"]), "String"));
-                VLBUpperLmtMns.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["UpperLmtMns"]), "String"));
-                VLBLowerLmtDays.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["LowerLmtDays"]), "String"));
-                VLBUpperLmtDays.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["UpperLmtDays"]), "String"));
+                TXTTimeBktID.Text = Conversions.ToString(FnChkDBNull(dRow["TimeBktID"], "String"));
+                VLBPurpose.Text = Conversions.ToString(FnChkDBNull(dRow["Purpose"], "String"));
+                VLBLowerLmtYrs.Text = Conversions.ToString(FnChkDBNull(dRow["LowerLmtYrs"], "String"));
+                VLBUpperLmtYrs.Text = Conversions.ToString(FnChkDBNull(dRow["UpperLmtYrs"], "String"));
+                VLBLowerLmtMns.Text = Conversions.ToString(FnChkDBNull(dRow["LowerLmtMns"], "String"));
+                VLBUpperLmtMns.Text = Conversions.ToString(FnChkDBNull(dRow["UpperLmtMns"], "String"));
+                VLBLowerLmtDays.Text = Conversions.ToString(FnChkDBNull(dRow["LowerLmtDays"], "String"));
+                VLBUpperLmtDays.Text = Conversions.ToString(FnChkDBNull(dRow["UpperLmtDays"], "String"));
                 // Description is the only field passed through objEncoder.Decode, so it is held in
                 // the dataset in encoded form and must be encoded again on its way back.
-                MULDescription.Text = objEncoder.Decode(Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["Description"]), "String")));
-                VLBSeqNo.Text = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow["SeqNo"]), "String"));
+                MULDescription.Text = objEncoder.Decode(Conversions.ToString(FnChkDBNull(dRow["Description"], "String")));
+                VLBSeqNo.Text = Conversions.ToString(FnChkDBNull(dRow["SeqNo"], "String"));
                 dRow = null;
                 if (dsFlds.Tables["TBLCONTROL"].Rows.Count <= 0)
                 {
                     dsFlds.Tables["TBLCONTROL"].Rows.Add(dsFlds.Tables["TBLCONTROL"].NewRow());
                 }
-                var dRow_2 = dsFlds.Tables["TBLCONTROL"].Rows[0];
-                HDNOprBrID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow_2["OprBrID"]), "String"));
-                dRow_2 = null;
+                var dRowControl = dsFlds.Tables["TBLCONTROL"].Rows[0];
+                HDNOprBrID.Value = Conversions.ToString(FnChkDBNull(dRowControl["OprBrID"], "String"));
+                dRowControl = null;
                 if (dsFlds.Tables["TBLCONTROLDEF"].Rows.Count <= 0)
                 {
                     dsFlds.Tables["TBLCONTROLDEF"].Rows.Add(dsFlds.Tables["TBLCONTROLDEF"].NewRow());
                 }
-                var dRow_3 = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
-                HDN_HDU_PK_ID.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow_3["HDU_PK_ID"]), "String"));
-                HDN_URL.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow_3["URL"]), "String"));
-                HdnDynTlBrChange.Value = Conversions.ToString(FnChkDBNull(RuntimeHelpers.GetObjectValue(dRow_3["DynTlBrChange"]), "String"));
-                dRow_3 = null;
+                var dRowControlDef = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
+                HDN_HDU_PK_ID.Value = Conversions.ToString(FnChkDBNull(dRowControlDef["HDU_PK_ID"], "String"));
+                HDN_URL.Value = Conversions.ToString(FnChkDBNull(dRowControlDef["URL"], "String"));
+                HdnDynTlBrChange.Value = Conversions.ToString(FnChkDBNull(dRowControlDef["DynTlBrChange"], "String"));
+                dRowControlDef = null;
                 // TBLOMTASK also gets its guaranteed row before FnGetOMTaskGroup reads from the
                 // dataset.
                 if (dsFlds.Tables["TBLOMTASK"].Rows.Count <= 0)
@@ -395,18 +394,18 @@ namespace PELROBEX
                     {
                         dsFlds.Tables["TBLCONTROL"].Rows.Add(dsFlds.Tables["TBLCONTROL"].NewRow());
                     }
-                    var dRow_2 = dsFlds.Tables["TBLCONTROL"].Rows[0];
-                    dRow_2["OprBrID"] = "";
-                    dRow_2 = null;
+                    var dRowControl = dsFlds.Tables["TBLCONTROL"].Rows[0];
+                    dRowControl["OprBrID"] = "";
+                    dRowControl = null;
                     if (dsFlds.Tables["TBLCONTROLDEF"].Rows.Count <= 0)
                     {
                         dsFlds.Tables["TBLCONTROLDEF"].Rows.Add(dsFlds.Tables["TBLCONTROLDEF"].NewRow());
                     }
-                    var dRow_3 = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
-                    dRow_3["HDU_PK_ID"] = "";
-                    dRow_3["URL"] = "";
-                    dRow_3["DynTlBrChange"] = "";
-                    dRow_3 = null;
+                    var dRowControlDef = dsFlds.Tables["TBLCONTROLDEF"].Rows[0];
+                    dRowControlDef["HDU_PK_ID"] = "";
+                    dRowControlDef["URL"] = "";
+                    dRowControlDef["DynTlBrChange"] = "";
+                    dRowControlDef = null;
                     if (dsFlds.Tables["TBLOMTASK"].Rows.Count <= 0)
                     {
                         dsFlds.Tables["TBLOMTASK"].Rows.Add(dsFlds.Tables["TBLOMTASK"].NewRow());
@@ -673,11 +672,9 @@ namespace PELROBEX
         /// </summary>
         public string FnXMLforCaption()
         {
-            String MyXMLData;
             try
             {
-                MyXMLData = "<DETAIL>  <Table><PageCtlName>Description</PageCtlName><PageCtlCaption>Description</PageCtlCaption></Table>  <Table><PageCtlName>Durations</PageCtlName><PageCtlCaption>Durations</PageCtlCaption></Table>  <Table><PageCtlName>LowerLmtDays</PageCtlName><PageCtlCaption>Lower Limit Days</PageCtlCaption></Table>  <Table><PageCtlName>LowerLmtMns</PageCtlName><PageCtlCaption>Lower Limit Months</PageCtlCaption></Table>  <Table><PageCtlName>LowerLmtYrs</PageCtlName><PageCtlCaption>Lower Limit Years</PageCtlCaption></Table>  <Table><PageCtlName>OprBrID</PageCtlName><PageCtlCaption></PageCtlCaption></Table>  <Table><PageCtlName>PGCaption</PageCtlName><PageCtlCaption>Time Busket Entity</PageCtlCaption></Table>  <Table><PageCtlName>Purpose</PageCtlName><PageCtlCaption>Purpose</PageCtlCaption></Table>  <Table><PageCtlName>SeqNo</PageCtlName><PageCtlCaption>Sequence Number</PageCtlCaption></Table>  <Table><PageCtlName>SequenceOrder</PageCtlName><PageCtlCaption>SequenceOrder</PageCtlCaption></Table>  <Table><PageCtlName>TimeBktID</PageCtlName><PageCtlCaption>Time Bucket ID</PageCtlCaption></Table>  <Table><PageCtlName>UpperLmtDays</PageCtlName><PageCtlCaption>Upper Limit Days</PageCtlCaption></Table>  <Table><PageCtlName>UpperLmtMns</PageCtlName><PageCtlCaption>Upper Limit Months</PageCtlCaption></Table>  <Table><PageCtlName>UpperLmtYrs</PageCtlName><PageCtlCaption>Upper Limit Years</PageCtlCaption></Table></DETAIL>";
-                return MyXMLData;
+                return "<DETAIL>  <Table><PageCtlName>Description</PageCtlName><PageCtlCaption>Description</PageCtlCaption></Table>  <Table><PageCtlName>Durations</PageCtlName><PageCtlCaption>Durations</PageCtlCaption></Table>  <Table><PageCtlName>LowerLmtDays</PageCtlName><PageCtlCaption>Lower Limit Days</PageCtlCaption></Table>  <Table><PageCtlName>LowerLmtMns</PageCtlName><PageCtlCaption>Lower Limit Months</PageCtlCaption></Table>  <Table><PageCtlName>LowerLmtYrs</PageCtlName><PageCtlCaption>Lower Limit Years</PageCtlCaption></Table>  <Table><PageCtlName>OprBrID</PageCtlName><PageCtlCaption></PageCtlCaption></Table>  <Table><PageCtlName>PGCaption</PageCtlName><PageCtlCaption>Time Busket Entity</PageCtlCaption></Table>  <Table><PageCtlName>Purpose</PageCtlName><PageCtlCaption>Purpose</PageCtlCaption></Table>  <Table><PageCtlName>SeqNo</PageCtlName><PageCtlCaption>Sequence Number</PageCtlCaption></Table>  <Table><PageCtlName>SequenceOrder</PageCtlName><PageCtlCaption>SequenceOrder</PageCtlCaption></Table>  <Table><PageCtlName>TimeBktID</PageCtlName><PageCtlCaption>Time Bucket ID</PageCtlCaption></Table>  <Table><PageCtlName>UpperLmtDays</PageCtlName><PageCtlCaption>Upper Limit Days</PageCtlCaption></Table>  <Table><PageCtlName>UpperLmtMns</PageCtlName><PageCtlCaption>Upper Limit Months</PageCtlCaption></Table>  <Table><PageCtlName>UpperLmtYrs</PageCtlName><PageCtlCaption>Upper Limit Years</PageCtlCaption></Table></DETAIL>";
             }
             catch (Exception exc)
             {
