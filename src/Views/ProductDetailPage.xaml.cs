@@ -31,14 +31,14 @@ namespace PELROBEX.Views
             TxtPrice.TextChanged += TextChanged;
             if (Device.OS == TargetPlatform.iOS)
             {
-                default0.Padding = new Thickness(0, -3, 0, 0);
+                detailProduct.Padding = new Thickness(0, -3, 0, 0);
                 proxyBidTimeOut.Padding = new Thickness(0, -5, 0, 0);
             }
             if (Device.OS == TargetPlatform.Android)
             {
                 if (!DependencyService.Get<SS.Xamarin.Services.IVersionService>().IsLolipop)
                 {
-                    default0.Padding = new Thickness(0, 0.4, 0, 0);
+                    detailProduct.Padding = new Thickness(0, 0.4, 0, 0);
                 }
             }
             TxtPrice.Focused += (sender, e) =>
@@ -131,9 +131,9 @@ namespace PELROBEX.Views
 
                         // This assumes the total-price block sits directly inside a StackLayout;
                         // any other parent gives null here.
-                        var totalPriceStackPAb = totalPriceStack.Parent as StackLayout;
-                        totalPriceStackPAb.Children.Remove(totalPriceStack);
-                        totalPriceStackPAb.Children.Add(totalPriceStack);
+                        var totalPriceStackParent = totalPriceStack.Parent as StackLayout;
+                        totalPriceStackParent.Children.Remove(totalPriceStack);
+                        totalPriceStackParent.Children.Add(totalPriceStack);
 
                         GC.Collect();
 
