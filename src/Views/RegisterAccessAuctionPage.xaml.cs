@@ -69,8 +69,7 @@ namespace PELROBEX.Views
             // this page.
             Popup.BindingContext = BindingContext;
             // This is a partly see-through black overlay, alpha 140 out of 255, behind the popup.
-            Color fromRgba = Color.FromRgba(0, 0, 0, 140);
-            Popup.BackgroundColor = fromRgba;
+            Popup.BackgroundColor = Color.FromRgba(0, 0, 0, 140);
 
             Device.BeginInvokeOnMainThread(async () =>
             {
