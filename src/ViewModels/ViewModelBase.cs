@@ -157,7 +157,7 @@ namespace PELROBEX.ViewModels
             }
         }
 
-        private async Task<Page> CalendarPage()
+        private async Task<Page> CreateCalendarPage()
         {
             Page page = null;
             await Task.Run((Action)(() => { page = XLabs.Forms.Mvvm.ViewFactory.CreatePage<CalendarPageViewModel, Views.CalendarPage>() as Page; }));
@@ -187,7 +187,7 @@ namespace PELROBEX.ViewModels
                         // The page is built on a thread-pool thread and the continuation may also
                         // run off the UI thread. That is why the navigation below is marshalled
                         // with BeginInvokeOnMainThread.
-                        Page nextPage = await CalendarPage().ConfigureAwait(false);
+                        Page nextPage = await CreateCalendarPage().ConfigureAwait(false);
                         
                         calendarPage = nextPage;
                     }
