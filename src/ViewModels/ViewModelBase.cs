@@ -160,7 +160,7 @@ namespace PELROBEX.ViewModels
         private async Task<Page> CreateCalendarPage()
         {
             Page page = null;
-            await Task.Run((Action)(() => { page = XLabs.Forms.Mvvm.ViewFactory.CreatePage<CalendarPageViewModel, Views.CalendarPage>() as Page; }));
+            await Task.Run(() => { page = XLabs.Forms.Mvvm.ViewFactory.CreatePage<CalendarPageViewModel, Views.CalendarPage>() as Page; });
             return page;
         }
 
@@ -187,9 +187,7 @@ namespace PELROBEX.ViewModels
                         // The page is built on a thread-pool thread and the continuation may also
                         // run off the UI thread. That is why the navigation below is marshalled
                         // with BeginInvokeOnMainThread.
-                        Page nextPage = await CreateCalendarPage().ConfigureAwait(false);
-                        
-                        calendarPage = nextPage;
+                        calendarPage = await CreateCalendarPage().ConfigureAwait(false);
                     }
 
                     //Save page to stacks
@@ -218,7 +216,7 @@ namespace PELROBEX.ViewModels
         private async Task<Page> CreateSearchPage()
         {
             Page page = null;
-            await Task.Run((Action)(() => { page = XLabs.Forms.Mvvm.ViewFactory.CreatePage<SearchPageViewModel, Views.SearchPage>() as Page; }));
+            await Task.Run(() => { page = XLabs.Forms.Mvvm.ViewFactory.CreatePage<SearchPageViewModel, Views.SearchPage>() as Page; });
             return page;
         }
         
@@ -257,9 +255,7 @@ namespace PELROBEX.ViewModels
                     using (Dialogs.Loading(""))
                     {
                         await Task.Delay(TimeSpan.FromMilliseconds(100));
-                        Page nextPage = await CreateSearchPage().ConfigureAwait(false);
-                        
-                        searchPage = nextPage;
+                        searchPage = await CreateSearchPage().ConfigureAwait(false);
                     }
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -272,7 +268,7 @@ namespace PELROBEX.ViewModels
         private async Task<Page> CreateLiveBidPage()
         {
             Page page = null;
-            await Task.Run((Action)(() => { page = XLabs.Forms.Mvvm.ViewFactory.CreatePage<LiveBidLanesListViewModel, Views.LiveBidLanesList>() as Page; }));
+            await Task.Run(() => { page = XLabs.Forms.Mvvm.ViewFactory.CreatePage<LiveBidLanesListViewModel, Views.LiveBidLanesList>() as Page; });
             return page;
         }
         
@@ -328,7 +324,7 @@ namespace PELROBEX.ViewModels
                             {
                                 Navigate(new NavigationPage((Page)XLabs.Forms.Mvvm.ViewFactory.CreatePage<LoginPageViewModel, PELROBEX.Views.LoginPage>((viewmodel, page) =>
                                 {
-                                    ((LoginPageViewModel)viewmodel).IsFromUnauthorized = false;
+                                    viewmodel.IsFromUnauthorized = false;
                                 })), true, 0, "LoginPage");
                             });
                         }
@@ -340,7 +336,7 @@ namespace PELROBEX.ViewModels
         private async Task<Page> CreateNotificationPage()
         {
             Page page = null;
-            await Task.Run((Action)(() => { page = XLabs.Forms.Mvvm.ViewFactory.CreatePage<NotificationPageViewModel, Views.NotificationPage>() as Page; }));
+            await Task.Run(() => { page = XLabs.Forms.Mvvm.ViewFactory.CreatePage<NotificationPageViewModel, Views.NotificationPage>() as Page; });
             return page;
         }
         
@@ -600,8 +596,7 @@ namespace PELROBEX.ViewModels
                 var resultString = await responseMessage.Content.ReadAsStringAsync().ConfigureAwait(false);
                 // The body is expected to be a flat JSON object mapping string keys to string
                 // values.
-                var result = JsonConvert.DeserializeObject<Dictionary<string, string>>(resultString);
-                return result;
+                return JsonConvert.DeserializeObject<Dictionary<string, string>>(resultString);
             }
         }
 
