@@ -329,9 +329,7 @@ namespace PELROBEX.ViewModels
             auctionSite = site;
             if (auctionSite != null)
             {
-                var navTitle = String.Empty;
-                navTitle = String.Format("{0} {1} {2}", auctionSite.AuctionSiteDesc, TranslateLabel.Get(nameof(LangKey.Lane)), auctionSite.AuctionLaneNo);
-                NavBarDetail.NavbarTitle = navTitle;
+                NavBarDetail.NavbarTitle = String.Format("{0} {1} {2}", auctionSite.AuctionSiteDesc, TranslateLabel.Get(nameof(LangKey.Lane)), auctionSite.AuctionLaneNo);
                 var subTitle2 = String.Format("{0} ({1} {2})", auctionLane?.AuctionEventLaneTimeFormat, auctionSite.CountItem, TranslateLabel.Get(nameof(LangKey.LblItem)));
                 NavBarDetail.NavbarSubTitle = String.Format("{0} {1}", TypeConverter.ToDateString(auctionSite.AuctionEventDate, "d MMM yy"), subTitle2);
             }
@@ -471,9 +469,7 @@ namespace PELROBEX.ViewModels
                 auctionSite = Newtonsoft.Json.JsonConvert.DeserializeObject<AuctionSiteDescDTO>(result);
                 if (auctionSite != null)
                 {
-                    var navTitle = String.Empty;
-                    navTitle = String.Format("{0} {1} {2}", auctionSite.AuctionSiteDesc, TranslateLabel.Get(nameof(LangKey.Lane)), auctionSite.AuctionLaneNo);
-                    NavBarDetail.NavbarTitle = navTitle;
+                    NavBarDetail.NavbarTitle = String.Format("{0} {1} {2}", auctionSite.AuctionSiteDesc, TranslateLabel.Get(nameof(LangKey.Lane)), auctionSite.AuctionLaneNo);
                     NavBarDetail.NavbarSubTitle = TypeConverter.ToDateString(auctionSite.AuctionEventDate, "d MMMM yyyy");
                 }
                 else
@@ -596,10 +592,10 @@ namespace PELROBEX.ViewModels
                     // thread.
                     if (!String.IsNullOrEmpty(path))
                     {
-                        Device.BeginInvokeOnMainThread(new Action(() =>
+                        Device.BeginInvokeOnMainThread(() =>
                         {
                             Device.OpenUri(new Uri(path));
-                        }));
+                        });
                     }
                 });
             }
