@@ -703,8 +703,7 @@ namespace PELROBEX.ViewModels
         }
         public async Task GetFile()
         {
-            Plugin.FilePicker.Abstractions.FileData fileData = null;
-            fileData = (await Resolver.Resolve<IFilePickerService>().PickFile().ConfigureAwait(true));
+            Plugin.FilePicker.Abstractions.FileData fileData = await Resolver.Resolve<IFilePickerService>().PickFile().ConfigureAwait(true);
 
             // A cancelled pick returns null and leaves every slot as it was.
             if (fileData == null)
@@ -722,8 +721,7 @@ namespace PELROBEX.ViewModels
                     // .jpg. Only pdf files are kept byte for byte with their own extension.
                     if (CheckFileImage(fileData.FileName))
                     {
-                        var newFile = Resolver.Resolve<IResizeImageService>().ResizeImage(fileData.DataArray.ToArray());
-                        fileData.DataArray = newFile;
+                        fileData.DataArray = Resolver.Resolve<IResizeImageService>().ResizeImage(fileData.DataArray.ToArray());
                     }
 
                     // Flag values outside 1–5 drop the picked file without a message.
