@@ -154,8 +154,7 @@ namespace PELROBEX.ViewModels
 
             // Initial blocks until the country defaults arrive, because the next lines and the
             // phone pattern read DefaultMobileCode, ThaiMobileCode and the digit limits.
-            var t = GetDefaultMobileByCountry();
-            Task.WaitAll(t);
+            Task.WaitAll(GetDefaultMobileByCountry());
 
             // An empty phone is prefilled with the country code so the user only types the rest.
             if (string.IsNullOrEmpty(RegistrationData.MobilePhone))

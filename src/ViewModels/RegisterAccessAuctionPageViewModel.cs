@@ -96,8 +96,7 @@ namespace PELROBEX.ViewModels
 
             // Blocks the caller until loading finishes; GetData uses ConfigureAwait(false)
             // throughout, so its continuations do not need the calling thread to resume.
-            var getData = GetData();
-            Task.WaitAll(getData);
+            Task.WaitAll(GetData());
         }
 
         private ImageSource btnConfirmImage = ImageSource.FromResource("PELROBEX.Images.arrow_right.png");
@@ -307,9 +306,8 @@ namespace PELROBEX.ViewModels
 
             IsChange = CheckSelectProductCategory();
 
-            int cntList = ProductType.Count;
             // Rows are 50 units high, so 4 categories give a list height of 200.
-            HeightProductTypeList = 50 * cntList;
+            HeightProductTypeList = 50 * ProductType.Count;
         }
 
         private string totalPrice = "0";
@@ -508,8 +506,7 @@ namespace PELROBEX.ViewModels
 
                 // Works by parsing the formatted strings back into numbers; PricePayment stays "0"
                 // for new users because GetBuyer is never called for them.
-                decimal totalPrice = (PriceRegister.ToDecimal() ?? 0) - (PricePayment.ToDecimal() ?? 0);
-                TotalPrice = totalPrice.ToString("#,0");
+                TotalPrice = ((PriceRegister.ToDecimal() ?? 0) - (PricePayment.ToDecimal() ?? 0)).ToString("#,0");
             }
             else
             {
