@@ -271,8 +271,7 @@ namespace PELROBEX.ViewModels
             await HttpClientExtension.SendAsyncWithToken(HttpClientExtension.HttpClientInstance, DTO.API.BaseUrl + "Account/GetLogout/",
                     HttpMethod.Get, null, null, "application/json").ConfigureAwait(false);
 
-           var p = Resolver.Resolve<ILiveBidPageFactory>();
-            p.LogOut();
+            Resolver.Resolve<ILiveBidPageFactory>().LogOut();
         }
 
         public Command CloseMenu
