@@ -618,12 +618,12 @@ namespace PELROBEX.ViewModels
             if (propertyName == "ContryCode" && !string.IsNullOrEmpty(RegistrationData.CountryCode))
             {
                 IsEnabledProvince = true;
-                List<ListItem> provinceTemp = new List<ListItem>();
+                List<ListItem> districtTemp = new List<ListItem>();
                 // The placeholder carries an empty Value, so CheckValid and IsRequiredFields treat
                 // the district as unselected until a real one is chosen.
-                provinceTemp.Add(new ListItem { Text = TranslateLabel.Get("SelectDistrict"), Value = string.Empty });
+                districtTemp.Add(new ListItem { Text = TranslateLabel.Get("SelectDistrict"), Value = string.Empty });
                 DistrictDataPicker.Clear();
-                DistrictDataPicker = provinceTemp;
+                DistrictDataPicker = districtTemp;
                 RegistrationData.DistrictID = string.Empty;
                 await GetProvince(RegistrationData.CountryCode).ConfigureAwait(false);
                 // PostCodeKeyboard depends on CountryCode, so the bound entry must be told to
