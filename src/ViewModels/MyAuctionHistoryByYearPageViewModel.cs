@@ -92,8 +92,7 @@ namespace PELROBEX.ViewModels
         {
             get
             {
-                var result = this.allColor;
-                return result;
+                return this.allColor;
             }
             set
             {
@@ -107,8 +106,7 @@ namespace PELROBEX.ViewModels
         {
             get
             {
-                var result = this.paidColor;
-                return result;
+                return this.paidColor;
             }
             set
             {
@@ -121,8 +119,7 @@ namespace PELROBEX.ViewModels
         {
             get
             {
-                var result = this.oweColor;
-                return result;
+                return this.oweColor;
             }
             set
             {
@@ -272,7 +269,7 @@ namespace PELROBEX.ViewModels
             SetShowSelect(false);
             // Builds a Cancel command and runs it at once, to leave select mode the same way the
             // toolbar Cancel does.
-            Cancel().Execute((object)null);
+            Cancel().Execute(null);
             NavBarDetail.SelectToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.unCheck.png");
 
             await Task.Run(async () =>
@@ -334,7 +331,6 @@ namespace PELROBEX.ViewModels
                         HttpMethod.Get,
                         null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json")
                 .ConfigureAwait(false);
-            var content = string.Empty;
 
             if (result != null && result.Content != null && result.StatusCode == HttpStatusCode.OK)
             {
@@ -379,7 +375,6 @@ namespace PELROBEX.ViewModels
                         HttpMethod.Get,
                         null, SS.Xamarin.Helpers.Settings.CurrentUserLanguage, "application/json")
                 .ConfigureAwait(false);
-                var content = string.Empty;
 
                 if (result != null && result.Content != null && result.StatusCode == HttpStatusCode.OK)
                 {
