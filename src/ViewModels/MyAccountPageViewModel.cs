@@ -240,11 +240,9 @@ namespace PELROBEX.ViewModels
                     // model, so that page makes no request of its own.
                     System.Collections.Generic.List<MyAuctionDTO> dataDTO = await this.GetMyAuctionData();
 
-                    var data = dataDTO;
-
                     page = new NavigationPage(ViewFactory.CreatePage<MyAuctionHistoryPageViewModel, MyAuctionHistoryPage>(async (viewModel, page) =>
                     {
-                        await viewModel.GetMyAuctionData(data);
+                        await viewModel.GetMyAuctionData(dataDTO);
                     }));
                 }
 
@@ -258,7 +256,7 @@ namespace PELROBEX.ViewModels
         /// </summary>
         public async Task<List<MyAuctionDTO>> GetMyAuctionData()
         {
-            var auctionList = null as List<MyAuctionDTO>;
+            List<MyAuctionDTO> auctionList = null;
             HttpResponseMessage response = await HttpClientExtension.HttpClientInstance.SendAsyncWithToken(DTO.API.BaseUrl + "User/GetMyAuction/?userCode=" + Uri.EscapeDataString(App.UserAccount.UserCode ?? ""), HttpMethod.Get, null, Settings.CurrentUserLanguage).ConfigureAwait(false);
 
             string resultJson = string.Empty;
