@@ -80,8 +80,7 @@ namespace PELROBEX.ViewModels
             }
             // Initial waits synchronously, so the detail and images are loaded before the share
             // toolbar item is wired.
-            var task = GetData();
-            Task.WaitAll(task);
+            Task.WaitAll(GetData());
             NavBarDetail.ThirdCommand = new NavBarDTO.ToolbarItemCommand(Share);
             NavBarDetail.ThirdToolbarItemSource = ImageSource.FromResource("PELROBEX.Images.share.png");
         }

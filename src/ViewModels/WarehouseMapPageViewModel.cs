@@ -129,9 +129,7 @@ namespace PELROBEX.ViewModels
                 if (response != null && response.Content != null && response.StatusCode == HttpStatusCode.OK)
                 {
                     result = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
-                    var temp = JsonConvert.DeserializeObject<List<InWareHouseMapDTO>>(result);
-
-                    ListDatas = new ObservableCollection<InWareHouseMapDTO>(temp);
+                    ListDatas = new ObservableCollection<InWareHouseMapDTO>(JsonConvert.DeserializeObject<List<InWareHouseMapDTO>>(result));
                     // Each row takes RowHeight, plus 20 of extra space.
                     ListHeight = ListDatas.Count * RowHeight + 20;
                     // Keeps the list at least as tall as the page. For example, 3 rows give 3 * 65
