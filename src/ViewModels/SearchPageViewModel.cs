@@ -473,7 +473,7 @@ namespace PELROBEX.ViewModels
                     if (Device.OS == TargetPlatform.Android)
                     {
                         MainPage mainPage = Application.Current.MainPage as MainPage;
-                        var x = mainPage.Detail.Navigation.NavigationStack[0].GetType().ToString();
+                        var rootPageName = mainPage.Detail.Navigation.NavigationStack[0].GetType().ToString();
                         // Keeps only the simple type name. For example,
                         // "PELROBEX.Views.SearchResultPage" becomes "SearchResultPage".
                         stkObject.PageName = typeof(SearchResultPage).ToString().Substring(typeof(SearchResultPage).ToString().LastIndexOf('.') + 1);
@@ -513,10 +513,10 @@ namespace PELROBEX.ViewModels
                         products = await GetData(criteria).ConfigureAwait(true);
                         // The callback also stores the results view model on the stack record, so
                         // that record can bring back the page state later.
-                        page = new NavigationPage((Page)ViewFactory.CreatePage<SearchResultPageViewModel, SearchResultPage>((x, resultPage) =>
+                        page = new NavigationPage((Page)ViewFactory.CreatePage<SearchResultPageViewModel, SearchResultPage>((viewModel, resultPage) =>
                         {
-                            x.InitData(products, criteria, "SearchPage");
-                            stkObject.BindingContext = x;
+                            viewModel.InitData(products, criteria, "SearchPage");
+                            stkObject.BindingContext = viewModel;
                         }));
                     }
 
