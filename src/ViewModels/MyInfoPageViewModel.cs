@@ -182,7 +182,7 @@ namespace PELROBEX.ViewModels
 
             // Only a 200 response with content is parsed. On any other result, IsBuyer keeps its
             // earlier value and an error toast is shown.
-            if (res is object && res.Content is object && res.StatusCode == HttpStatusCode.OK)
+            if (res != null && res.Content != null && res.StatusCode == HttpStatusCode.OK)
             {
                 // The body must be a bare JSON boolean such as "true". Any other payload makes
                 // DeserializeObject throw.
